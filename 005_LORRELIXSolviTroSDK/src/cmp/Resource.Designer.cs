@@ -1,0 +1,10 @@
+namespace cmp
+{
+	public class Resource : _Microsoft.Android.Resource.Designer.Resource
+	{
+		
+		public Resource()
+		{
+		}
+	}
+}
