@@ -1,7 +1,7 @@
 using DalneRio.API;
 using System;
 
-namespace Internal
+namespace DalneRio.Rumtime.Internal
 {
     /// <summary>
     /// Platform contract behind InterstitialAd; Create must run before Load, Show or Destroy.

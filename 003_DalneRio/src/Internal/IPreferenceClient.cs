@@ -1,7 +1,7 @@
 using DalneRio.API;
 using System;
 
-namespace Internal
+namespace DalneRio.Rumtime.Internal
 {
     /// <summary>
     ///This class is used to set preferences for banner. All set preferences uses to signal individual audiences and/or to request audience segments for ads.
@@ -20,7 +20,7 @@ namespace Internal
         /// </summary>
         /// <param name="location">Location</param>
         /// <param name="consentFlag">Consent</param>
-        void SetLocation(Location location, int consentFlag);
+        void SetLocation(DalneRio.API.Location location, int consentFlag);
 
         /// <summary>
         /// This method is used to set Language. <c>language</c> is the language in ISO-639-1-alpha-2 format .

@@ -2,7 +2,7 @@ using DalneRio.API;
 using DalneRio.API.Rewarded;
 using System;
 
-namespace Internal
+namespace DalneRio.Rumtime.Internal
 {
     /// <summary>
     /// Platform contract behind RewardedVideoAd; Create must run before Load, Show or Destroy.

@@ -1,4 +1,4 @@
-using Internal;
+using DalneRio.Rumtime.Internal;
 using System;
 namespace DalneRio.API
 {

@@ -49,7 +49,7 @@ public class RewardedVideoAdClient: Java.Lang.Object, DalneRio.Rumtime.Internal.
     {
         if (iPreferenceClient is not PreferenceClient preferenceClient)
         {
-            Com.Zallatia.Dalnerio.Maui.Logger.Debug("InterstitialAdClient",
+            DalneRio.SDK.Maui.Logger.Debug("InterstitialAdClient",
                 "bannerLoadWithPreference.Preference is not Platforms.Android.PreferenceClient");
             return;
         }

@@ -8,7 +8,7 @@ namespace DalneRio.API.Rewarded
     /// </summary>
     public class RewardedVideoAd
     {
-        private Internal.IRewardedVideoAdClient _rewardedVideoAdClient;
+        private DalneRio.Rumtime.Internal.IRewardedVideoAdClient _rewardedVideoAdClient;
 
         public event EventHandler<EventArgs> OnRewardedVideoAdLoaded;
         public event EventHandler<DalneRioError> OnRewardedVideoAdError;
@@ -22,7 +22,7 @@ namespace DalneRio.API.Rewarded
         /// <summary>
         /// Create runs before ConfigureEvents, so events raised during Create are not forwarded.
         /// </summary>
-        internal RewardedVideoAd(string placementId, Internal.IRewardedVideoAdClient rewardedVideoAdClient)
+        internal RewardedVideoAd(string placementId, DalneRio.Rumtime.Internal.IRewardedVideoAdClient rewardedVideoAdClient)
         {
             _rewardedVideoAdClient = rewardedVideoAdClient;
             _rewardedVideoAdClient.Create(placementId);

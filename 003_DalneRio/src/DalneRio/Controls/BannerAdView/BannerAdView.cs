@@ -55,6 +55,15 @@ namespace DalneRio.Controls.BannerAdView
             Handler?.Invoke(nameof(LoadCalledWithPreference), eventArgs);
         }
 
+        /// <summary>
+        /// The preference client must be the Android implementation, or the handler drops the
+        /// request.
+        /// </summary>
+        public void Load(AdSize adSize, DalneRio.Rumtime.Internal.IPreferenceClient preferenceClient)
+        {
+            Handler?.Invoke(nameof(LoadCalledWithPreference), new BannerLoadWithPreferenceEventArgs(adSize, preferenceClient));
+        }
+
         public void StartRefresh() {
             Handler?.Invoke(nameof(StartRefreshCalled), EventArgs.Empty);
         }

@@ -1,4 +1,4 @@
-using Internal;
+using DalneRio.Rumtime.Internal;
 
 namespace DalneRio.Rumtime.Internal
 {

@@ -8,6 +8,7 @@ using DalneRio.Rumtime.Internal;
 using Com.Zallatia.Dalnerio.Maui;
 using Com.Zallatia.Dalnerio.Maui.Banner;
 using Java.Lang;
+using Logger = DalneRio.SDK.Maui.Logger;
 
 
 namespace Platforms.Android.Banner
