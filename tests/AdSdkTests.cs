@@ -1,4 +1,3 @@
-using Android;
 using AdNetwork = Com.Zallatia.Dalnerio.Maui.AdNetwork;
 using DalneRio.API;
 using DalneRio.API.Rewarded;
@@ -11,12 +10,6 @@ namespace Tests;
 
 public class AdSdkTests
 {
-    static AdSdkTests()
-    {
-        AndroidDevice.Install();
-        AndroidDevice.SetActivity(new Android.App.Activity());
-    }
-
     sealed class Listener : IMauiBannerAdListener
     {
         public List<string> Calls { get; } = new();

@@ -1,2 +1,19 @@
+using System.Runtime.CompilerServices;
+
 // The app, the SDKs and the device are process-wide singletons, as on a phone: one test at a time.
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests;
+
+static class TestDevice
+{
+    /// <summary>A fresh device for the test run: its own data folder, then Android's device services and an activity.</summary>
+    [ModuleInitializer]
+    internal static void Start()
+    {
+        var data = Path.Combine(Path.GetTempPath(), "hof-tests-" + Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", data);
+        Android.AndroidDevice.Install(Path.Combine(data, "device"));
+        Android.AndroidDevice.SetActivity(new Android.App.Activity());
+    }
+}

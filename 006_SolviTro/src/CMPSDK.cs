@@ -22,13 +22,13 @@ namespace SolviTro {
 
 
         //"vendors"
-        public JObject dataForVendorList { get; }
+        public JObject dataForVendorList { get; private set; }
 
-        public JObject DomainData { get; }
+        public JObject DomainData { get; private set; }
 
-        public JObject MobileData { get; }
+        public JObject MobileData { get; private set; }
 
-        public JObject CommonData { get; }
+        public JObject CommonData { get; private set; }
 
         /// <summary>
         /// Decides which variant of each light/dark colour pair goes into the *Calculated keys.

@@ -1,5 +1,7 @@
-// Stand-in for the servers the app talks to: the analytics collector (POST /collect).
-// Listens on 127.0.0.1 only; port 0 takes a free one.
+// Stand-in for the servers the app talks to: the analytics collector (POST /collect) and the consent
+// SDK's server (the consent data document, its logo, vendor disclosures, consent logging).
+// Answers come from the data files beside this program and from what it is sent; "{server}" in
+// them becomes this server's address. Listens on 127.0.0.1 only; port 0 takes a free one.
 using System.Collections.Concurrent;
 using System.Text.Json;
 using System.Text.Json.Nodes;
@@ -12,6 +14,10 @@ public sealed class StubServer : IAsyncDisposable
 
     /// <summary>Every event the collector received, in order.</summary>
     public ConcurrentQueue<JsonObject> Events { get; } = new();
+    /// <summary>Every consent record the consent-logging endpoint received, in order.</summary>
+    public ConcurrentQueue<JsonObject> ConsentRecords { get; } = new();
+    /// <summary>The consent data document served; a test may point it at another file.</summary>
+    public string ConsentDataFile { get; set; } = DataFile("consent-data.json");
     public string Url { get; private set; } = "";
 
     StubServer(int port)
@@ -28,7 +34,23 @@ public sealed class StubServer : IAsyncDisposable
             Console.WriteLine("collect: " + ev.ToJsonString());
             return Results.Ok();
         });
+        _app.MapGet("/bannersdk/v2/applicationdata", () => Results.Text(ServerText(ConsentDataFile), "application/json"));
+        _app.MapGet("/logo.png", () => Results.File(DataFile("logo.png"), "image/png"));
+        _app.MapGet("/vendors/{id}/disclosures.json", (string id) =>
+            JsonNode.Parse(File.ReadAllText(DataFile("vendor-disclosures.json")))![id] is JsonNode d
+                ? Results.Text(d.ToJsonString(), "application/json") : Results.NotFound());
+        _app.MapPost("/consent", async (HttpRequest req) =>
+        {
+            var record = await JsonSerializer.DeserializeAsync<JsonObject>(req.Body);
+            if (record is null) return Results.BadRequest();
+            ConsentRecords.Enqueue(record);
+            Console.WriteLine("consent: " + record.ToJsonString());
+            return Results.Json(new { receipt = Guid.NewGuid().ToString(), identifier = (string?)record["identifier"] });
+        });
     }
+
+    static string DataFile(string name) => Path.Combine(AppContext.BaseDirectory, name);
+    string ServerText(string file) => File.ReadAllText(file).Replace("{server}", Url);
 
     public static async Task<StubServer> StartAsync(int port = 0)
     {

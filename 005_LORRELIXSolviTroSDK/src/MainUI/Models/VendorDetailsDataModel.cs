@@ -1,5 +1,5 @@
 using SolviTro;
-using SolviTro.TELDANIXEnums;
+using static SolviTro.TELDANIXEnums;
 using LORRELIX.SolviTroSDK.Helpers;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

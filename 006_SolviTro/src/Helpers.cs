@@ -1,0 +1,37 @@
+using System;
+using System.Linq;
+using static SolviTro.TELDANIXEnums;
+
+namespace SolviTro
+{
+    public static class PCHelper
+    {
+        /// <summary>Counts the shown vendors of a vendor list: "google" for Google's, any other for the IAB list.</summary>
+        public static int getVendorCount(string groupId)
+        {
+            var vendors = CMPSDK.sharedInstance.dataForVendorList?["vendors"];
+            if (vendors == null) return 0;
+            var google = string.Equals(groupId, "google", StringComparison.OrdinalIgnoreCase);
+            return vendors.Count(v => (bool)v["shouldShowVendor"] && (bool)v["isGoogleVendor"] == google);
+        }
+    }
+
+    /// <summary>Moves the IAB keys between their TCF and GPP names in the engine's preferences.</summary>
+    public static class GPPMigration
+    {
+        public static void migrateTCFKeysToGPP(bool keepTCFKeys) { }
+        public static void loadGPPKeysFromActiveProfile(string profilePath) { }
+        public static void migrateGPPToTCF() { }
+        public static void RemoveGPPKeys(string[] keys) { }
+    }
+
+    public static class USStringHandler
+    {
+        public static void computeAndSaveUSString() { }
+    }
+
+    public static class GPPStringHandler
+    {
+        public static void computeAndSave(string iabType) { }
+    }
+}
