@@ -248,7 +248,7 @@ namespace SolviTro
 
         private void stageMany(string section, string ids, bool value)
         {
-            foreach (string id in ids.Split(new[] { ',', ';', ' ' }, StringSplitOptions.RemoveEmptyEntries)) stage(section, id, value);
+            foreach (string id in ids.Split(',', StringSplitOptions.RemoveEmptyEntries)) stage(section, id, value);
         }
 
         public void updateConsentValueForCategoryOnChangesList(string categoryId, bool consentValue, bool autoUpdateParentChildRelationship = true)
@@ -302,11 +302,15 @@ namespace SolviTro
             m_changes = newSections();
             m_profile["lastInteraction"] = interaction;
             m_profile["lastInteractionDate"] = DateTime.UtcNow.ToString("o");
+            if (isGPPEnabled)
+            {
+                processGPPData();
+                m_profile["gpp"] = new JObject(GPPKeys.All.Where(k => Preferences.ContainsKey(k)).Select(k => new JProperty(k, Preferences.Get(k, ""))));
+            }
             saveProfile();
             Preferences.Set("SolviTro_lastInteraction", interaction);
             refreshGroups();
             showBanner = false;
-            if (isGPPEnabled) processGPPData();
             var purposes = new JArray(serverGroups().Where(g => g["PurposeId"] != null).Select(g => new JObject
             {
                 ["Id"] = g["PurposeId"],
@@ -345,6 +349,7 @@ namespace SolviTro
         public void switchUserProfile(string dsid)
         {
             loadProfile(dsid);
+            if (isGPPEnabled) processGPPData();
             refreshGroups();
             decideBanner();
             raiseProfiles($"Switched to profile {dsid}");

@@ -15,23 +15,4 @@ namespace SolviTro
             return vendors.Count(v => (bool)v["shouldShowVendor"] && (bool)v["isGoogleVendor"] == google);
         }
     }
-
-    /// <summary>Moves the IAB keys between their TCF and GPP names in the engine's preferences.</summary>
-    public static class GPPMigration
-    {
-        public static void migrateTCFKeysToGPP(bool keepTCFKeys) { }
-        public static void loadGPPKeysFromActiveProfile(string profilePath) { }
-        public static void migrateGPPToTCF() { }
-        public static void RemoveGPPKeys(string[] keys) { }
-    }
-
-    public static class USStringHandler
-    {
-        public static void computeAndSaveUSString() { }
-    }
-
-    public static class GPPStringHandler
-    {
-        public static void computeAndSave(string iabType) { }
-    }
 }
