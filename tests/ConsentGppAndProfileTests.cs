@@ -32,16 +32,11 @@ public class ConsentGppAndProfileTests : IAsyncLifetime
         data["culture"]!["MobileData"]!["gppData"] = new JsonObject
         {
             ["general"] = new JsonObject { ["isEnabled"] = enabled, ["isKnownChildApplicable"] = false, ["isSensitiveDPApplicable"] = false, ["isMSPAEnabled"] = false, ["useGPPUSNational"] = true },
-            ["gppCategoriesMap"] = new JObjectBuilder { ["salePI"] = "C0004" }.Node,
+            ["gppCategoriesMap"] = new JsonObject { ["salePI"] = "C0004" },
         };
         var file = Path.Combine(Path.GetTempPath(), $"gpp-{Guid.NewGuid():N}.json");
         File.WriteAllText(file, data.ToJsonString());
         _server.ConsentDataFile = file;
-    }
-
-    sealed class JObjectBuilder : Dictionary<string, string>
-    {
-        public JsonObject Node => new(this.Select(kv => KeyValuePair.Create(kv.Key, (JsonNode?)kv.Value)));
     }
 
     /// <summary>Reads a 2-bit field of the US National section (core segment), per the GPP specification.</summary>

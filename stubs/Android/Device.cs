@@ -78,7 +78,7 @@ namespace Android
                 lock (_stores)
                 {
                     if (value is null) Store(sharedName).Remove(key);
-                    else Store(sharedName)[key] = value is DateTime d ? d.ToBinary().ToString(CultureInfo.InvariantCulture) : Convert.ToString(value, CultureInfo.InvariantCulture)!;
+                    else Store(sharedName)[key] = Convert.ToString(value, CultureInfo.InvariantCulture)!;
                     Save();
                 }
             }
@@ -88,7 +88,6 @@ namespace Android
                 lock (_stores)
                 {
                     if (!Store(sharedName).TryGetValue(key, out var text)) return defaultValue;
-                    if (typeof(T) == typeof(DateTime)) return (T)(object)DateTime.FromBinary(long.Parse(text, CultureInfo.InvariantCulture));
                     return (T)Convert.ChangeType(text, Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T), CultureInfo.InvariantCulture);
                 }
             }
