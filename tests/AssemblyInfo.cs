@@ -7,7 +7,7 @@ namespace Tests;
 
 static class TestDevice
 {
-    /// <summary>A fresh device for the test run: its own data folder, then Android's device services and an activity.</summary>
+    /// <summary>A fresh device for the test run: its own data folder, then Android's device services, an activity and an app.</summary>
     [ModuleInitializer]
     internal static void Start()
     {
@@ -15,5 +15,6 @@ static class TestDevice
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", data);
         Android.AndroidDevice.Install(Path.Combine(data, "device"));
         Android.AndroidDevice.SetActivity(new Android.App.Activity());
+        _ = new Microsoft.Maui.Controls.Application(); // the running app, as on a phone (the SDKs' handlers read Application.Current)
     }
 }

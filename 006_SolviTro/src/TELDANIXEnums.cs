@@ -12,6 +12,10 @@ namespace SolviTro
 
         public enum CommonTCFKeys { iabTcf2TCString }
 
+        public enum IABTCFPrefix { IAB2V2_Prefix, IAB2v2, IABGroup }
+
+        public enum IABTCFVersion { IAB1V2, IAB2V2, IAB2v2, IABTCF_V2 }
+
         public enum GPPMobileDataKeys { general, gppCategoriesMap }
 
         public enum GPPMobileDataGeneralKeys { isEnabled, isKnownChildApplicable, isSensitiveDPApplicable, isMSPAEnabled, mspaOptionMode, useGPPUSNational }
@@ -32,5 +36,15 @@ namespace SolviTro
         public static string getValue(this GPPMobileDataKeys key) => key.ToString();
         public static string getValue(this GPPMobileDataGeneralKeys key) => key.ToString();
         public static string getValue(this GPPMobileDataCategoriesKeys key) => key.ToString();
+    }
+
+    public static class StringExtensions
+    {
+        /// <summary>
+        /// The IAB type and group-type stem of a TCF version, as the data names it: "IAB2" for
+        /// TCF 2.0 (IAB1V2), "IAB2V2" for TCF 2.2. Every prefix here belongs to the "IAB" family.
+        /// </summary>
+        public static string getCustomGroupIdPrefix(this string prefix, TELDANIXEnums.IABTCFVersion version)
+            => prefix.Substring(0, 3) + (version == TELDANIXEnums.IABTCFVersion.IAB1V2 ? "2" : "2V2");
     }
 }

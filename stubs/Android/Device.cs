@@ -1,11 +1,13 @@
-// Stand-in for the Android device as MAUI sees it: the current activity, the device info
-// (platform Android) and the preferences (kept in a file), installed into MAUI Essentials when the
-// host starts.
+// Stand-in for the Android device as MAUI sees it: the current activity, the device and app info
+// (platform Android), the preferences (kept in a file), the browser (records and prints each URL),
+// the clipboard and the main-thread dispatcher, installed into MAUI when the host starts.
 using System.Globalization;
 using System.Reflection;
 using System.Text.Json;
 using Microsoft.Maui.ApplicationModel;
+using Microsoft.Maui.ApplicationModel.DataTransfer;
 using Microsoft.Maui.Devices;
+using Microsoft.Maui.Dispatching;
 using Microsoft.Maui.Storage;
 
 namespace Microsoft.Maui.ApplicationModel
@@ -39,7 +41,17 @@ namespace Android
             Directory.CreateDirectory(DataDirectory);
             SetCurrent(typeof(DeviceInfo), new DeviceInfoImplementation());
             SetDefault(typeof(Preferences), new FilePreferences(Path.Combine(DataDirectory, "preferences.json")));
+            SetCurrent(typeof(AppInfo), new AppInfoImplementation());
+            SetDefault(typeof(Browser), new DeviceBrowser());
+            SetDefault(typeof(Clipboard), new DeviceClipboard());
+            DispatcherProvider.SetCurrent(new MainThread());
         }
+
+        /// <summary>Every URL the browser was asked to open, in order.</summary>
+        public static List<string> OpenedUrls { get; } = new();
+
+        /// <summary>What was last copied to the clipboard.</summary>
+        public static string? ClipboardText { get; private set; }
 
         public static void SetActivity(Android.App.Activity? activity)
         {
@@ -91,6 +103,72 @@ namespace Android
                     return (T)Convert.ChangeType(text, Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T), CultureInfo.InvariantCulture);
                 }
             }
+        }
+
+        sealed class DeviceBrowser : IBrowser
+        {
+            public Task<bool> OpenAsync(Uri uri, BrowserLaunchOptions options)
+            {
+                lock (OpenedUrls) OpenedUrls.Add(uri.ToString());
+                Console.WriteLine($"[browser] {uri}");
+                return Task.FromResult(true);
+            }
+        }
+
+        sealed class DeviceClipboard : IClipboard
+        {
+            public bool HasText => ClipboardText != null;
+            public event EventHandler<EventArgs>? ClipboardContentChanged;
+            public Task<string?> GetTextAsync() => Task.FromResult(ClipboardText);
+            public Task SetTextAsync(string? text)
+            {
+                ClipboardText = text;
+                ClipboardContentChanged?.Invoke(this, EventArgs.Empty);
+                return Task.CompletedTask;
+            }
+        }
+
+        /// <summary>The UI thread: work is run where it is dispatched, delayed work after its delay.</summary>
+        sealed class MainThread : IDispatcherProvider, IDispatcher
+        {
+            public IDispatcher? GetForCurrentThread() => this;
+            public bool IsDispatchRequired => false;
+            public bool Dispatch(Action action) { action(); return true; }
+            public bool DispatchDelayed(TimeSpan delay, Action action) { Task.Delay(delay).ContinueWith(_ => action()); return true; }
+            public IDispatcherTimer CreateTimer() => new Timer();
+
+            sealed class Timer : IDispatcherTimer
+            {
+                System.Threading.Timer? _timer;
+                public TimeSpan Interval { get; set; }
+                public bool IsRepeating { get; set; } = true;
+                public bool IsRunning => _timer != null;
+                public event EventHandler? Tick;
+                public void Start()
+                {
+                    Stop();
+                    _timer = new System.Threading.Timer(_ =>
+                    {
+                        if (!IsRepeating) Stop();
+                        Tick?.Invoke(this, EventArgs.Empty);
+                    }, null, Interval, IsRepeating ? Interval : Timeout.InfiniteTimeSpan);
+                }
+                public void Stop() { _timer?.Dispose(); _timer = null; }
+            }
+        }
+
+        sealed class AppInfoImplementation : IAppInfo
+        {
+            static readonly AssemblyName App = (Assembly.GetEntryAssembly() ?? typeof(AndroidDevice).Assembly).GetName();
+            public string PackageName => App.Name!;
+            public string Name => App.Name!;
+            public string VersionString => App.Version?.ToString(3) ?? "1.0.0";
+            public Version Version => App.Version ?? new(1, 0);
+            public string BuildString => Version.Revision.ToString(CultureInfo.InvariantCulture);
+            public void ShowSettingsUI() { }
+            public AppTheme RequestedTheme => AppTheme.Light;
+            public AppPackagingModel PackagingModel => AppPackagingModel.Packaged;
+            public LayoutDirection RequestedLayoutDirection => LayoutDirection.LeftToRight;
         }
 
         sealed class DeviceInfoImplementation : IDeviceInfo

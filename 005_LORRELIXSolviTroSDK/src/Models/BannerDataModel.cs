@@ -229,19 +229,19 @@ public class BannerDataModel
                 LayoutHeightSecondHalf = new GridLength(1, GridUnitType.Star);
                 // Partial heights keep the page transparent so the content behind it shows above
                 // the banner.
-                FullSizeBackgroundColor = Colors.Transparent.ToString();
+                FullSizeBackgroundColor = Colors.Transparent.ToArgbHex(true);
                 break;
             case "two_third":
                 IsFullScreen = false;
                 LayoutHeightFirstHalf = new GridLength(1, GridUnitType.Star);
                 LayoutHeightSecondHalf = new GridLength(3, GridUnitType.Star);
-                FullSizeBackgroundColor = Colors.Transparent.ToString();
+                FullSizeBackgroundColor = Colors.Transparent.ToArgbHex(true);
                 break;
             case "one_third":
                 IsFullScreen = false;
                 LayoutHeightFirstHalf = new GridLength(2, GridUnitType.Star);
                 LayoutHeightSecondHalf = new GridLength(1, GridUnitType.Star);
-                FullSizeBackgroundColor = Colors.Transparent.ToString();
+                FullSizeBackgroundColor = Colors.Transparent.ToArgbHex(true);
                 break;
             // An unknown or missing value is treated as "full".
             default:

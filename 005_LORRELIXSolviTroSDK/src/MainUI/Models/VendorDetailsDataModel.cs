@@ -397,7 +397,7 @@ namespace LORRELIX.SolviTroSDK.MainUI.Models
                 // For example, prefix P and purpose key 3 give the id "P_3". Keys with no matching
                 // group are left out of the list.
                 var itemLorsatorGroupId = $"{groupPrefix}_{purposeKey}";
-                var group = Groups?.FirstOrDefault(group => group.LorsatorGroupId == itemLorsatorGroupId);
+                var group = Groups?.FirstOrDefault(group => group.OptanonGroupId == itemLorsatorGroupId);
 
                 if (group != null)
                 {
@@ -441,7 +441,7 @@ namespace LORRELIX.SolviTroSDK.MainUI.Models
                 // The id is built the same way as for purposes but uses the SpecialPurpose prefix,
                 // for example "S_1".
                 var itemLorsatorGroupId = $"{groupPrefix}_{purposeKey}";
-                var group = Groups?.FirstOrDefault(group => group.LorsatorGroupId == itemLorsatorGroupId);
+                var group = Groups?.FirstOrDefault(group => group.OptanonGroupId == itemLorsatorGroupId);
 
                 if (group != null)
                 {
@@ -477,7 +477,7 @@ namespace LORRELIX.SolviTroSDK.MainUI.Models
             foreach (var legitimateInterestPurposeKey in CurrentVendor.LegIntPurposes)
             {
                 var itemLorsatorGroupId = $"{groupPrefix}_{legitimateInterestPurposeKey}";
-                var group = Groups?.FirstOrDefault(group => group.LorsatorGroupId == itemLorsatorGroupId);
+                var group = Groups?.FirstOrDefault(group => group.OptanonGroupId == itemLorsatorGroupId);
 
                 if (group != null)
                 {
@@ -503,7 +503,7 @@ namespace LORRELIX.SolviTroSDK.MainUI.Models
             foreach (var featureKey in CurrentVendor.Features)
             {
                 var itemLorsatorGroupId = $"{groupPrefix}_{featureKey}";
-                var group = Groups?.FirstOrDefault(group => group.LorsatorGroupId == itemLorsatorGroupId);
+                var group = Groups?.FirstOrDefault(group => group.OptanonGroupId == itemLorsatorGroupId);
 
                 if (group != null)
                 {
@@ -539,7 +539,7 @@ namespace LORRELIX.SolviTroSDK.MainUI.Models
             foreach (var specialFeatureKey in CurrentVendor.SpecialFeatures)
             {
                 var itemLorsatorGroupId = $"{groupPrefix}_{specialFeatureKey}";
-                var group = Groups?.FirstOrDefault(group => group.LorsatorGroupId == itemLorsatorGroupId);
+                var group = Groups?.FirstOrDefault(group => group.OptanonGroupId == itemLorsatorGroupId);
 
                 if (group != null)
                 {

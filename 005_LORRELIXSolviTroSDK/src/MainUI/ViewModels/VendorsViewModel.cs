@@ -404,6 +404,7 @@ namespace LORRELIX.SolviTroSDK.MainUI.ViewModels
                 VendorsData.FilteredVendorsList = new System.Collections.ObjectModel.ObservableCollection<VendorModel>(VendorsData.VendorsList
                     .Where(vendor => vendor.Name.ToLower().Contains(SearchText?.ToLower())));
             }
+            ValidateAllToggleShouldChange();
         }
     }
 }

@@ -13,7 +13,6 @@ using Microsoft.Maui.Controls.Xaml;
 namespace LORRELIX.SolviTroSDK.MainUI.Views
 {
     [XamlCompilation(XamlCompilationOptions.Skip)]
-    [XamlFilePath("SolviTroSDK/MainUI/Views/BannerPage.xaml")]
     public partial class BannerPage : PopupPage
     {
         /// <summary>

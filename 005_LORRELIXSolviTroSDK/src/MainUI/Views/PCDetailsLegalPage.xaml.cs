@@ -9,7 +9,6 @@ using Microsoft.Maui.Controls.Xaml;
 namespace LORRELIX.SolviTroSDK.MainUI.Views
 {
     [XamlCompilation(XamlCompilationOptions.Skip)]
-    [XamlFilePath("SolviTroSDK/MainUI/Views/PCDetailsLegalPage.xaml")]
     public partial class PCDetailsLegalPage : PopupPage
     {
         public readonly PCDetailsLegalViewModel ViewModel;

@@ -18,7 +18,6 @@ using Newtonsoft.Json.Linq;
 namespace LORRELIX.SolviTroSDK.MainUI.Views
 {
     [XamlCompilation(XamlCompilationOptions.Skip)]
-    [XamlFilePath("SolviTroSDK/MainUI/Views/PreferenceCenterPage.xaml")]
     public partial class PreferenceCenterPage : PopupPage
     {
         public readonly PreferenceCenterViewModel ViewModel;
