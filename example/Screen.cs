@@ -44,6 +44,7 @@ public static class Screen
         Switch toggle => toggle.IsToggled ? "(on)" : "(off)",
         CheckBox box => box.IsChecked ? "[x]" : "[ ]",
         SearchBar search => $"<search {search.Placeholder}: {search.Text}>",
+        Image image => SemanticProperties.GetDescription(image) ?? "(image)",
         ActivityIndicator spinner => spinner.IsRunning ? "(busy)" : "",
         _ => null,
     };

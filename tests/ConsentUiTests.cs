@@ -1,4 +1,6 @@
+using System.Reflection;
 using cmp;
+using cmp.SolviTroSDK.Helpers;
 using Example;
 using LORRELIX.SolviTroSDK.MainUI.Models;
 using LORRELIX.SolviTroSDK.MainUI.Views;
@@ -25,6 +27,7 @@ public class ConsentUiTests : IAsyncLifetime
         if (Directory.Exists(profiles)) Directory.Delete(profiles, true);
         Directory.CreateDirectory(profiles);
         await MopupService.Instance.PopAllAsync();
+        NewProcess();
         Screen.Root = null;
         VendorsDataModel.RestartVendorListValues = true;
         SdkListDataModel.RestartSdkListValues = true;
@@ -34,6 +37,14 @@ public class ConsentUiTests : IAsyncLifetime
     {
         await MopupService.Instance.PopAllAsync();
         await _server.DisposeAsync();
+    }
+
+    /// <summary>A fresh app process: the SDKs' static event subscriptions of earlier tests are gone.</summary>
+    internal static void NewProcess()
+    {
+        const BindingFlags Field = BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
+        typeof(ZalsaLix).GetField(nameof(ZalsaLix.OTUI_DataIsReady), Field)!.SetValue(null, null);
+        typeof(CMPSDK).GetField(nameof(CMPSDK.SolviTroEventsSubscription), Field)!.SetValue(Sdk, null);
     }
 
     /// <summary>The app's start of the consent UI: the view model, then the banner once the data is ready.</summary>
@@ -68,5 +79,81 @@ public class ConsentUiTests : IAsyncLifetime
         await WaitFor(() => !Sdk.showBanner);
         Assert.Equal(1, Sdk.getConsentStatusForCategory("C0002"));
         Assert.True(VendorsDataModel.RestartVendorListValues);
+    }
+
+    [Fact]
+    public async Task Banner_reject_all_and_close_store_their_choice_and_the_policy_link_opens_the_browser()
+    {
+        await StartAsync();
+        Screen.Tap("Privacy policy");
+        Assert.Contains("https://example.invalid/privacy", Android.AndroidDevice.OpenedUrls);
+
+        Screen.Tap("Reject All");
+        await WaitFor(() => !Sdk.showBanner);
+        Assert.Equal(0, Sdk.getConsentStatusForCategory("C0002"));
+        Assert.Empty(MopupService.Instance.PopupStack);
+
+        await _vm.LoadBanner();
+        Screen.Tap("Close");
+        Assert.Empty(MopupService.Instance.PopupStack);
+        await WaitFor(() => Preferences.Default.Get("SolviTro_lastInteraction", "") == "BANNER_CLOSE");
+    }
+
+    [Fact]
+    public async Task Preference_center_stages_toggles_confirm_saves_them_and_close_drops_them()
+    {
+        await StartAsync();
+        Screen.Tap("Cookie Settings");
+        Assert.IsType<PreferenceCenterPage>(MopupService.Instance.PopupStack[^1]);
+        var shown = Shown;
+        Assert.Contains("Performance (off)", shown);
+        Assert.Contains("Targeting (off)", shown);
+        Assert.DoesNotContain("Personalised ads", shown);
+        Assert.Contains(Sdk.dataSubjectID, shown);
+
+        Screen.Toggle("Performance");
+        Assert.Contains("Performance (on)", Shown);
+        Assert.Equal(-1, Sdk.getConsentStatusForCategory("C0002"));
+        Screen.Tap("Confirm My Choices");
+        Assert.Empty(MopupService.Instance.PopupStack);
+        await WaitFor(() => Sdk.getConsentStatusForCategory("C0002") == 1);
+
+        await _vm.LoadPreferenceCenter();
+        Screen.Toggle("Targeting");
+        Screen.Tap("Close");
+        Assert.Empty(MopupService.Instance.PopupStack);
+        await _vm.LoadPreferenceCenter();
+        Assert.Contains("Targeting (off)", Shown);
+
+        Screen.Tap("Allow All");
+        await WaitFor(() => Sdk.getConsentStatusForCategory("C0005") == 1);
+        Assert.Empty(MopupService.Instance.PopupStack);
+    }
+
+    [Fact]
+    public async Task Purpose_details_show_the_group_its_children_and_toggle_parent_and_child()
+    {
+        await StartAsync();
+        await _vm.LoadPreferenceCenter();
+        Screen.Tap("Targeting");
+
+        Assert.IsType<PurposeDetailsPage>(MopupService.Instance.PopupStack[^1]);
+        var shown = Shown;
+        Assert.Contains("Ads that fit you.", shown);
+        Assert.Contains("Personalised ads", shown);
+
+        Screen.Toggle("Personalised ads");
+        Assert.True((bool)Sdk.dataForPreferenceCenter["groups"]!.First(g => (string)g["CustomGroupId"]! == "C0005")["uiControlState"]!);
+        Screen.Tap("Personalised ads");
+        Assert.IsType<PCDetailsLegalPage>(MopupService.Instance.PopupStack[^1]);
+        Screen.Tap("<");
+        Screen.Tap("SDK List");
+        Assert.IsType<SdkListPage>(MopupService.Instance.PopupStack[^1]);
+        shown = Shown[Shown.LastIndexOf("== SdkListPage")..];
+        Assert.Contains("Ads SDK", shown);
+        Assert.DoesNotContain("Analytics SDK", shown);
+        Screen.Tap("<");
+        Screen.Tap("<");
+        Assert.IsType<PreferenceCenterPage>(MopupService.Instance.PopupStack[^1]);
     }
 }

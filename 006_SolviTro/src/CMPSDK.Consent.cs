@@ -232,7 +232,9 @@ namespace SolviTro
             {
                 string id = group["CustomGroupId"].ToString();
                 var children = groups.Children<JObject>().Where(g => g["Parent"]?.ToString() == id).ToList();
-                group["Id"] = id;
+                JObject parent = groups.Children<JObject>().FirstOrDefault(g => g["CustomGroupId"].ToString() == group["Parent"]?.ToString());
+                group["ParentShowSubgroup"] = parent?["ShowSubgroup"]?.ToObject<bool>() ?? false;
+                group["ParentShowSubgroupToggle"] = parent?["ShowSubgroupToggle"]?.ToObject<bool>() ?? false;
                 group["IsParent"] = string.IsNullOrEmpty(group["Parent"]?.ToString());
                 group["ChildernCount"] = children.Count;
                 group["FPCCount"] = group["FirstPartyCookies"]?.Count() ?? 0;
