@@ -156,4 +156,103 @@ public class ConsentUiTests : IAsyncLifetime
         Screen.Tap("<");
         Assert.IsType<PreferenceCenterPage>(MopupService.Instance.PopupStack[^1]);
     }
+
+    static string Top => Shown[Shown.LastIndexOf("== ")..];
+
+    static bool VendorOn(string id) => (bool)Sdk.dataForVendorList["vendors"]!.First(v => (string)v["id"]! == id)["vendorConsentToggleIsOn"]!;
+
+    [Fact]
+    public async Task Vendor_list_searches_filters_switches_lists_and_stages_vendor_consents_that_confirm_stores()
+    {
+        await StartAsync();
+        await _vm.LoadPreferenceCenter();
+        Screen.Tap("Vendors");
+        Assert.IsType<VendorsPage>(MopupService.Instance.PopupStack[^1]);
+        Assert.Contains("Ad Exchange One (off)", Top);
+        Assert.Contains("Measure Co (off)", Top);
+
+        Screen.Type("measure");
+        Assert.DoesNotContain("Ad Exchange One", Top);
+        Screen.Type("");
+        Assert.Contains("Ad Exchange One", Top);
+
+        Screen.Tap("Filter");
+        Assert.IsType<SdkFiltersModal>(MopupService.Instance.PopupStack[^1]);
+        Screen.Tap("Measure advertising performance");
+        Screen.Tap("Apply");
+        Assert.IsType<VendorsPage>(MopupService.Instance.PopupStack[^1]);
+        Assert.DoesNotContain("Ad Exchange One", Top);
+        Screen.Toggle("Allow all");
+        Assert.Contains("Allow all (on)", Top);
+        Assert.Contains("Measure Co (on)", Top);
+        Screen.Tap("Filter");
+        Screen.Tap("Measure advertising performance");
+        Screen.Tap("Apply");
+        Assert.Contains("Ad Exchange One (off)", Top);
+        Assert.Contains("Allow all (off)", Top);
+
+        Screen.Tap("Google Vendors");
+        Assert.Contains("Google Partner Ads (off)", Top);
+        Assert.DoesNotContain("Measure Co", Top);
+        Screen.Toggle("Google Partner Ads");
+        Screen.Tap("IAB Vendors");
+        Screen.Tap("<");
+        Screen.Tap("Confirm My Choices");
+
+        await WaitFor(() => VendorOn("812") && VendorOn("g-89"));
+        Assert.False(VendorOn("755"));
+    }
+
+    [Fact]
+    public async Task Vendor_details_show_the_vendor_purposes_toggles_and_privacy_link()
+    {
+        await StartAsync();
+        await _vm.LoadVendorList();
+        Screen.Tap("Measure Co");
+
+        Assert.IsType<VendorDetailsPage>(MopupService.Instance.PopupStack[^1]);
+        var shown = Top;
+        Assert.Contains("Store and/or access information on a device", shown);
+        Assert.Contains("Measure content performance", shown);
+        Assert.Contains("Standard retention (30 days)", shown);
+        Screen.Tap("View Privacy Notice");
+        Assert.EndsWith("/vendors/812/privacy", Android.AndroidDevice.OpenedUrls[^1]);
+        Screen.Toggle("Consent");
+        Assert.Contains("Consent (on)", Top);
+        Screen.Tap("<");
+        Assert.IsType<VendorsPage>(MopupService.Instance.PopupStack[^1]);
+    }
+
+    [Fact]
+    public async Task Sdk_list_searches_filters_and_stages_sdk_consents_that_confirm_stores()
+    {
+        await StartAsync();
+        await _vm.LoadPreferenceCenter();
+        Screen.Tap("SDK list");
+        Assert.IsType<SdkListPage>(MopupService.Instance.PopupStack[^1]);
+        Assert.Contains("Analytics SDK (off)", Top);
+        Assert.Contains("Ads SDK (off)", Top);
+
+        Screen.Type("ads");
+        Assert.DoesNotContain("Analytics SDK", Top);
+        Screen.Type("");
+        Screen.Tap("Filter");
+        Screen.Tap("Targeting");
+        Screen.Tap("Apply");
+        Assert.Contains("Ads SDK", Top);
+        Assert.DoesNotContain("Analytics SDK", Top);
+        Screen.Tap("Filter");
+        Screen.Tap("Targeting");
+        Screen.Tap("Apply");
+        Screen.Toggle("Allow all");
+        Assert.Contains("Ads SDK (on)", Top);
+        Assert.Contains("Analytics SDK (on)", Top);
+        Screen.Toggle("Analytics SDK");
+        Assert.Contains("Allow all (off)", Top);
+        Screen.Tap("<");
+        Screen.Tap("Confirm My Choices");
+
+        await WaitFor(() => (int)Sdk.getAllSDKConsents()["sdk-4"]! == 1);
+        Assert.Equal(0, (int)Sdk.getAllSDKConsents()["sdk-2"]!);
+    }
 }

@@ -76,7 +76,7 @@ namespace SolviTro
                 iabType = DomainData["IabType"]?.ToString() ?? "";
                 string dsid = sdkParams.TryGetValue("identifier", out var identifier) ? identifier : Preferences.Get("SolviTro_activeProfile", "");
                 loadProfile(dsid != "" ? dsid : Guid.NewGuid().ToString());
-
+                m_PreferenceCenterUIData = null;
                 dataForVendorList = buildDataForVendorList(m_serverData);
                 TELDANIX_performance_logger((int)performanceMetricEnum.iabVendorDataProcessTime, start, DateTime.Now);
 
@@ -131,21 +131,66 @@ namespace SolviTro
             };
         }
 
-        /// <summary>The server's IAB and Google vendors (its "vendors" section), each marked for the UI.</summary>
+        /// <summary>
+        /// The vendor list: the preference center's texts and colours (once built), the server's IAB purposes
+        /// (its "vendors" section) as groups and filters, and its IAB and Google vendors, each with
+        /// the toggles of its stored or staged choice.
+        /// </summary>
         private JObject buildDataForVendorList(JObject serverData)
         {
+            JToken section = serverData["vendors"] ?? new JObject();
+            var data = (JObject)m_PreferenceCenterUIData?.DeepClone() ?? new JObject();
+            data.Remove("groups");
+            var purposes = new JArray(section["purposes"]?.Children<JProperty>().Select(p => new JObject
+            {
+                ["OptanonGroupId"] = "IABV2_" + p.Name,
+                ["CustomGroupId"] = "IABV2_" + p.Name,
+                ["KeyId"] = int.Parse(p.Name),
+                ["Type"] = "IAB2V2_PURPOSE",
+                ["GroupNameMobile"] = p.Value,
+            }) ?? Enumerable.Empty<JObject>());
+            data["Groups"] = purposes;
+            data["vendorListFilterOptions"] = purposes;
+            data["IABGroupsPrefixData"] = new JObject { ["Purpose"] = "IABV2", ["SpecialPurpose"] = "ISPV2", ["Feature"] = "IFEV2", ["SpecialFeature"] = "ISFV2", ["Stack"] = "IABV2STACK" };
+            data["languageFromCulture"] = m_sdkParams.TryGetValue("languageCode", out var language) ? language : "en";
+            data["vendorListPageHeaderTitle"] = MobileData.SelectToken("preferenceCenterData.vendorList.general.pageHeaderTitle");
+            data["vendorListAllowAllConsentText"] = MobileData.SelectToken("preferenceCenterData.vendorList.general.allowAllConsentText");
+            data["vendorListBackgroundColorCalculated"] = data["backgroundColorCalculated"];
+            data["listItemTitleTextColorCalculated"] = data["purposeListItemTitleTextColorCalculated"];
+            data["applyFiltersText"] = data["sdklistApplyFiltersText"];
+            data["cancelFiltersText"] = data["sdklistCancelFiltersText"];
+            data["vendorListConsentText"] = data["purposeListItemConsentText"];
+            data["vendorListLegitInterestText"] = data["purposeListItemLegitInterestText"];
+            data["vendorListPolicyLinkShow"] = true;
+            foreach (var (key, text) in new[]
+            {
+                ("pCenterVendorListSearch", "PCenterVendorListSearch"), ("iabVendorsText", "PCIABVendorsText"), ("googleVendorsText", "PCGoogleVendorsText"),
+                ("vendorListCookiePolicyText", "PCenterViewPrivacyPolicyText"), ("vendorListConsentPurposesText", "ConsentPurposesText"),
+                ("vendorListLegitimateInterestText", "LegitimateInterestPurposesText"), ("PCVListDataRetentionText", "PCVListDataRetentionText"),
+                ("PCVListStdRetentionText", "PCVListStdRetentionText"), ("vendorListLifespanText", "LifespanText"),
+                ("vendorListLifespanDay", "LifespanTypeText"), ("vendorListLifespanDays", "LifespanDurationText"),
+            })
+                data[key] = DomainData[text];
+
             var vendors = new JArray();
             foreach (var (list, google) in new[] { ("iab", false), ("google", true) })
             {
-                foreach (JObject vendor in serverData["vendors"]?[list]?.Children<JObject>() ?? Enumerable.Empty<JObject>())
+                foreach (JObject vendor in section[list]?.Children<JObject>() ?? Enumerable.Empty<JObject>())
                 {
                     var copy = (JObject)vendor.DeepClone();
+                    string id = copy["id"].ToString();
+                    bool hasLegInt = copy["legIntPurposes"]?.Any() == true;
                     copy["isGoogleVendor"] = google;
                     copy["shouldShowVendor"] = true;
+                    copy["shouldShowConsentToggleForVendor"] = google || copy["purposes"]?.Any() == true;
+                    copy["shouldShowLegitimateInterestToggleForVendor"] = hasLegInt;
+                    copy["vendorConsentToggleIsOn"] = storedValue(google ? GoogleVendors : Vendors, id) == 1;
+                    copy["vendorLegitimateInterestToggleIsOn"] = hasLegInt && storedValue(VendorsLegInt, id) != 0;
                     vendors.Add(copy);
                 }
             }
-            return new JObject { ["vendors"] = vendors };
+            data["vendors"] = vendors;
+            return data;
         }
 
         private void decideBanner()
@@ -224,7 +269,7 @@ namespace SolviTro
             return result;
         }
 
-        /// <summary>Gives each preference-center group the fields the UI reads, from the groups' tree and the store.</summary>
+        /// <summary>Gives each preference-center group the fields the UI reads, from the groups' tree and the store; rebuilds the vendor list.</summary>
         private void refreshGroups()
         {
             if (m_PreferenceCenterUIData?["groups"] is not JArray groups) return;
@@ -243,7 +288,13 @@ namespace SolviTro
                 int staged = storedValue(Groups, id);
                 group["uiControlState"] = isAlwaysActive(group) || (staged == -1 ? group["Status"]?.ToString() == "active" : staged == 1);
                 group["uiControlState_LI"] = storedValue(LegInt, id) != 0;
+                foreach (JObject sdk in group["FirstPartyCookies"]?.Children<JObject>() ?? Enumerable.Empty<JObject>())
+                {
+                    sdk["ShowToggle"] = m_PreferenceCenterUIData["sdkLevelOptOutShow"]?.ToObject<bool>() == true && !isAlwaysActive(group);
+                    sdk["ShowAlwaysActive"] = isAlwaysActive(group);
+                }
             }
+            dataForVendorList = buildDataForVendorList(m_serverData);
         }
 
         private void stage(string section, string id, bool value) => m_changes[section][id] = value ? 1 : 0;
