@@ -1,5 +1,6 @@
 using System.Reflection;
 using System.Text;
+using Microsoft.AspNetCore.Components.WebView.Maui;
 using Mopups.Services;
 
 namespace Example;
@@ -26,6 +27,11 @@ public static class Screen
 
     static IEnumerable<string> Lines(Element element)
     {
+        if (element is DalneRio.Controls.BannerAdView.BannerAdView banner)
+        {
+            yield return $"<banner {banner.PlacementId}{(banner.IsVisible ? "" : " (hidden)")}>";
+            yield break;
+        }
         if (element is VisualElement { IsVisible: false }) yield break;
         var own = Show(element);
         if (own != null) { yield return own; yield break; }
@@ -44,7 +50,8 @@ public static class Screen
         Switch toggle => toggle.IsToggled ? "(on)" : "(off)",
         CheckBox box => box.IsChecked ? "[x]" : "[ ]",
         SearchBar search => $"<search {search.Placeholder}: {search.Text}>",
-        Image image => SemanticProperties.GetDescription(image) ?? "(image)",
+        Image image => SemanticProperties.GetDescription(image) ?? (image.Source as FileImageSource)?.File ?? "(image)",
+        BlazorWebView web => $"<web view {web.HostPage}: {string.Join(", ", web.RootComponents.Select(c => $"{c.ComponentType?.Name} at {c.Selector}"))}>",
         ActivityIndicator spinner => spinner.IsRunning ? "(busy)" : "",
         _ => null,
     };

@@ -84,8 +84,8 @@ namespace HomeOfFootball
         {
             _blazorWebView = new BlazorWebView { HostPage = "wwwroot/index.html", IsVisible = true };
             _blazorWebView.RootComponents.Add(new RootComponent { Selector = "#app", ComponentType = typeof(Main) });
-            AbsoluteLayout.SetLayoutBounds(_blazorWebView, new Rect(0, 0, 1, 1));
-            AbsoluteLayout.SetLayoutFlags(_blazorWebView, AbsoluteLayoutFlags.All);
+            Microsoft.Maui.Controls.AbsoluteLayout.SetLayoutBounds(_blazorWebView, new Rect(0, 0, 1, 1));
+            Microsoft.Maui.Controls.AbsoluteLayout.SetLayoutFlags(_blazorWebView, AbsoluteLayoutFlags.All);
             AbsoluteLayout.Children.Insert(0, _blazorWebView);
             SetUpEvents(_blazorWebView);
             SetUpCmp();
@@ -150,6 +150,7 @@ namespace HomeOfFootball
                 settings.ApiVersion = config["AndroidOTApiVersion"];
             }
             settings.LanguageCode = config["OTLanguageCode"];
+            settings.DomainDataUrl = config["OTDomainDataUrl"];
 
             return settings;
         }
@@ -200,17 +201,17 @@ namespace HomeOfFootball
 
         private void CreateNavBarBanner()
         {
-            AbsoluteLayout.SetLayoutFlags(NavBarBanner, AbsoluteLayoutFlags.XProportional);
-            AbsoluteLayout.SetLayoutBounds(NavBarBanner, new Rect(0.5, AbsoluteLayout.Height - App.NavigationBarHeight - 119, 320, 50));
+            Microsoft.Maui.Controls.AbsoluteLayout.SetLayoutFlags(NavBarBanner, AbsoluteLayoutFlags.XProportional);
+            Microsoft.Maui.Controls.AbsoluteLayout.SetLayoutBounds(NavBarBanner, new Rect(0.5, AbsoluteLayout.Height - App.NavigationBarHeight - 119, 320, 50));
             NavBarBanner.PlacementId = NavBarAdId;
             NavBarBanner.SetBannerAdListener(new BannerAdListener(NavBarBanner, _bannerAdLogger));
-            NavBarBanner.Load(AdSize.BANNER);
+            NavBarBanner.Load(AdSize.Banner);
         }
 
         public void CreatePredictionBanner()
         {
-            AbsoluteLayout.SetLayoutFlags(PredictionBanner, AbsoluteLayoutFlags.XProportional);
-            AbsoluteLayout.SetLayoutBounds(PredictionBanner, new Rect(0.5, AbsoluteLayout.Height - App.NavigationBarHeight - 74, 320, 50));
+            Microsoft.Maui.Controls.AbsoluteLayout.SetLayoutFlags(PredictionBanner, AbsoluteLayoutFlags.XProportional);
+            Microsoft.Maui.Controls.AbsoluteLayout.SetLayoutBounds(PredictionBanner, new Rect(0.5, AbsoluteLayout.Height - App.NavigationBarHeight - 74, 320, 50));
 
             PredictionBanner.PlacementId = PredictionAdId;
             PredictionBanner.SetBannerAdListener(new BannerAdListener(PredictionBanner, _bannerAdLogger));
@@ -218,7 +219,7 @@ namespace HomeOfFootball
 
         public void LoadPredictionBanner()
         {
-            PredictionBanner.Load(AdSize.BANNER);
+            PredictionBanner.Load(AdSize.Banner);
         }
 
         public void ShowNavBarAd()

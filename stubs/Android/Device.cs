@@ -1,5 +1,5 @@
 // Stand-in for the Android device as MAUI sees it: the current activity, the device and app info
-// (platform Android), the preferences (kept in a file), the browser (records and prints each URL),
+// (platform Android), the preferences (kept in a file), the browser and the launcher (record and print each URL),
 // the clipboard and the main-thread dispatcher, installed into MAUI when the host starts.
 using System.Globalization;
 using System.Reflection;
@@ -43,11 +43,12 @@ namespace Android
             SetDefault(typeof(Preferences), new FilePreferences(Path.Combine(DataDirectory, "preferences.json")));
             SetCurrent(typeof(AppInfo), new AppInfoImplementation());
             SetDefault(typeof(Browser), new DeviceBrowser());
+            SetDefault(typeof(Launcher), new DeviceLauncher());
             SetDefault(typeof(Clipboard), new DeviceClipboard());
             DispatcherProvider.SetCurrent(new MainThread());
         }
 
-        /// <summary>Every URL the browser was asked to open, in order.</summary>
+        /// <summary>Every URL the browser or the launcher was asked to open, in order.</summary>
         public static List<string> OpenedUrls { get; } = new();
 
         /// <summary>What was last copied to the clipboard.</summary>
@@ -113,6 +114,20 @@ namespace Android
                 Console.WriteLine($"[browser] {uri}");
                 return Task.FromResult(true);
             }
+        }
+
+        /// <summary>Opens every URL in the app that handles it: recorded and printed.</summary>
+        sealed class DeviceLauncher : ILauncher
+        {
+            public Task<bool> CanOpenAsync(Uri uri) => Task.FromResult(true);
+            public Task<bool> OpenAsync(Uri uri)
+            {
+                lock (OpenedUrls) OpenedUrls.Add(uri.ToString());
+                Console.WriteLine($"[launcher] {uri}");
+                return Task.FromResult(true);
+            }
+            public Task<bool> OpenAsync(OpenFileRequest request) => Task.FromResult(false);
+            public Task<bool> TryOpenAsync(Uri uri) => OpenAsync(uri);
         }
 
         sealed class DeviceClipboard : IClipboard

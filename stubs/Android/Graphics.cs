@@ -1,10 +1,13 @@
 // Stand-in for the Android graphics and system surface the consent UI calls: colours, colour
-// filters on a switch's track, the OS version and the system properties (Mono.Android).
+// filters on a switch's track, the OS version, the system properties and classes (Mono.Android).
 using Android.Graphics.Drawables;
 
 namespace Android.Graphics
 {
-    public readonly record struct Color(int Argb);
+    public readonly record struct Color(int Argb)
+    {
+        public static Color Transparent => new(0);
+    }
     public enum BlendMode { SrcAtop }
     public class PorterDuff { public enum Mode { SrcAtop } }
     public class ColorFilter : Java.Lang.Object { }
@@ -50,11 +53,25 @@ namespace Android.OS
 
 namespace Android.Webkit
 {
-    public class WebView(Android.Content.Context context) : Android.Views.View(context) { }
+    public class WebSettings : Java.Lang.Object
+    {
+        public bool MediaPlaybackRequiresUserGesture { get; set; } = true;
+    }
+
+    public class WebView(Android.Content.Context context) : Android.Views.View(context)
+    {
+        public WebSettings Settings { get; } = new();
+    }
 }
 
 namespace Java.Lang
 {
+    public class Class : Java.Lang.Object
+    {
+        public Type? Type { get; private init; }
+        public static Class FromType(Type type) => new() { Type = type };
+    }
+
     public static class JavaSystem
     {
         static readonly Dictionary<string, string> Properties = new()

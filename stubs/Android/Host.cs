@@ -1,16 +1,6 @@
-// Stand-in for the Android host types the project calls (Mono.Android): contexts, views, logcat
+// Stand-in for the Android host types the project calls (Mono.Android): views, logcat
 // (written to standard output), locations and the resource designer base.
 using Android.Runtime;
-
-namespace Android.Content
-{
-    public class Context : Java.Lang.Object { }
-}
-
-namespace Android.App
-{
-    public class Activity : Android.Content.Context { }
-}
 
 namespace Android.Util
 {

@@ -1,5 +1,7 @@
-// Stand-in for the servers the app talks to: the analytics collector (POST /collect) and the consent
-// SDK's server (the consent data document, its logo, vendor disclosures, consent logging).
+// Stand-in for the servers the app talks to: the analytics collector (POST /collect), the consent
+// SDK's server (the consent data document, its logo, vendor disclosures, consent logging) and, on a
+// second port that speaks HTTP/2 without TLS, the app's API (GET /maintenance-status answers the
+// text of the maintenance file, read on each request; false while there is none).
 // Answers come from the data files beside this program and from what it is sent; "{server}" in
 // them becomes this server's address. Listens on 127.0.0.1 only; port 0 takes a free one.
 using System.Collections.Concurrent;
@@ -18,14 +20,22 @@ public sealed class StubServer : IAsyncDisposable
     public ConcurrentQueue<JsonObject> ConsentRecords { get; } = new();
     /// <summary>The consent data document served; a test may point it at another file.</summary>
     public string ConsentDataFile { get; set; } = DataFile("consent-data.json");
+    /// <summary>The API's answer to the maintenance check is this file's text ("true" or "false").</summary>
+    public string MaintenanceFile { get; set; } = Path.GetFullPath("maintenance.txt");
     public string Url { get; private set; } = "";
+    public string ApiUrl { get; private set; } = "";
 
-    StubServer(int port)
+    StubServer(int port, int apiPort)
     {
         var builder = WebApplication.CreateSlimBuilder();
         builder.Logging.ClearProviders();
-        builder.WebHost.UseKestrel(k => k.Listen(System.Net.IPAddress.Loopback, port));
+        builder.WebHost.UseKestrel(k =>
+        {
+            k.Listen(System.Net.IPAddress.Loopback, port);
+            k.Listen(System.Net.IPAddress.Loopback, apiPort, o => o.Protocols = Microsoft.AspNetCore.Server.Kestrel.Core.HttpProtocols.Http2);
+        });
         _app = builder.Build();
+        _app.MapGet("/maintenance-status", () => Results.Text(File.Exists(MaintenanceFile) ? File.ReadAllText(MaintenanceFile).Trim() : "false"));
         _app.MapPost("/collect", async (HttpRequest req) =>
         {
             var ev = await JsonSerializer.DeserializeAsync<JsonObject>(req.Body);
@@ -52,11 +62,12 @@ public sealed class StubServer : IAsyncDisposable
     static string DataFile(string name) => Path.Combine(AppContext.BaseDirectory, name);
     string ServerText(string file) => File.ReadAllText(file).Replace("{server}", Url);
 
-    public static async Task<StubServer> StartAsync(int port = 0)
+    public static async Task<StubServer> StartAsync(int port = 0, int apiPort = 0)
     {
-        var server = new StubServer(port);
+        var server = new StubServer(port, apiPort);
         await server._app.StartAsync();
         server.Url = server._app.Urls.First();
+        server.ApiUrl = server._app.Urls.Last();
         return server;
     }
 
