@@ -16,6 +16,9 @@ namespace Example;
 /// </summary>
 public sealed class Host
 {
+    /// <summary>The phone's screen, in device-independent units.</summary>
+    public const double Width = 360, Height = 800;
+
     static readonly MethodInfo SendLoaded = typeof(VisualElement).GetMethod("SendLoaded", BindingFlags.Instance | BindingFlags.NonPublic, Type.EmptyTypes)!;
 
     public MainApplication Application { get; }
@@ -35,6 +38,8 @@ public sealed class Host
         Screen.Root = Page;
         Page.DescendantAdded += (_, e) => Attach(e.Element);
         Attach(Page);
+        ((ICrossPlatformLayout)Page).CrossPlatformMeasure(Width, Height);
+        ((ICrossPlatformLayout)Page).CrossPlatformArrange(new Rect(0, 0, Width, Height));
         Page.SendAppearing();
     }
 

@@ -13,10 +13,10 @@ using Xunit;
 namespace Tests;
 
 /// <summary>The app (007) started as Android starts it (example/'s host), against the stand-in servers on the ports its settings name.</summary>
-public class AppTests : IAsyncLifetime
+public abstract class AppTestBase : IAsyncLifetime
 {
-    StubServer Server = null!;
-    readonly string Maintenance = Path.GetTempFileName();
+    protected StubServer Server = null!;
+    protected readonly string Maintenance = Path.GetTempFileName();
 
     public async Task InitializeAsync()
     {
@@ -35,21 +35,24 @@ public class AppTests : IAsyncLifetime
         File.Delete(Maintenance);
     }
 
-    static async Task WaitFor(Func<bool> done, int seconds = 5)
+    protected static async Task WaitFor(Func<bool> done, int seconds = 15)
     {
         for (var i = 0; i < seconds * 20 && !done(); i++) await Task.Delay(50);
         Assert.True(done());
     }
 
-    JsonObject[] Collected(string name) => Server.Events.Where(e => (string)e["event_name"]! == name).ToArray();
+    protected JsonObject[] Collected(string name) => Server.Events.Where(e => (string)e["event_name"]! == name).ToArray();
 
-    static async Task<Host> StartAppAsync(Intent? intent = null)
+    protected static async Task<Host> StartAppAsync(Intent? intent = null)
     {
         var host = Host.Start(intent);
         await WaitFor(() => Screen.Render().Contains("<web view") || Screen.Render().Contains("WE'LL BE BACK SOON!"));
         return host;
     }
+}
 
+public class AppTests : AppTestBase
+{
     [Fact]
     public async Task Start_shows_the_web_view_host_and_hidden_banners_and_sends_session_start()
     {

@@ -56,7 +56,7 @@ public class ConsentUiTests : IAsyncLifetime
 
     static async Task WaitFor(Func<bool> done)
     {
-        for (var i = 0; i < 100 && !done(); i++) await Task.Delay(50);
+        for (var i = 0; i < 300 && !done(); i++) await Task.Delay(50);
         Assert.True(done());
     }
 

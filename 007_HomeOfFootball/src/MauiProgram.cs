@@ -115,7 +115,17 @@ namespace HomeOfFootball
                 .AddScoped<IAppConfigurationService, AppConfigurationService>()
                 .AddScoped<ICustodianService, CustodianService>()
                 .AddScoped<IOnnxService, OnnxService>()
+#if ANDROID
+                .AddScoped<IUpdateService, HomeOfFootball.Platforms.Android.Services.UpdateService>()
+                .AddSingleton<ISaveImageToDevice, HomeOfFootball.Platforms.Android.Services.SaveImageToDevice>()
+#else
                 .AddScoped<IUpdateService, UpdateService>()
+#endif
+                .AddScoped<AuthenticationService>()
+                .AddScoped<Ads, AppAds>()
+                .AddScoped<IAuthentication, Authentication>()
+                .AddScoped<IShareUrlHandlerService, ShareUrlHandlerService>()
+                .AddScoped<INotificationHandlerService, NotificationHandlerService>()
 #pragma warning disable BL0005
                 .AddScoped<IScreenViewService, MauiScreenViewService>()
                 .AddScoped<IEventTrackingService, MauiEventTrackingService>()

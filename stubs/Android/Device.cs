@@ -1,5 +1,5 @@
 // Stand-in for the Android device as MAUI sees it: the current activity, the device and app info
-// (platform Android), the preferences (kept in a file), the browser and the launcher (record and print each URL),
+// (platform Android), the preferences (kept in a file), the browser and the launcher (record and print each URL), sign-in in the browser,
 // the clipboard and the main-thread dispatcher, installed into MAUI when the host starts.
 using System.Globalization;
 using System.Reflection;
@@ -44,6 +44,7 @@ namespace Android
             SetCurrent(typeof(AppInfo), new AppInfoImplementation());
             SetDefault(typeof(Browser), new DeviceBrowser());
             SetDefault(typeof(Launcher), new DeviceLauncher());
+            SetDefault(typeof(Microsoft.Maui.Authentication.WebAuthenticator), new SignIn());
             SetDefault(typeof(Clipboard), new DeviceClipboard());
             DispatcherProvider.SetCurrent(new MainThread());
         }
@@ -113,6 +114,36 @@ namespace Android
                 lock (OpenedUrls) OpenedUrls.Add(uri.ToString());
                 Console.WriteLine($"[browser] {uri}");
                 return Task.FromResult(true);
+            }
+        }
+
+        /// <summary>What the user answers at a permission prompt, and whether they chose not to be asked again (a host or test sets them).</summary>
+        public static PermissionStatus PermissionAnswer { get; set; } = PermissionStatus.Denied;
+        public static bool DontAskAgain { get; set; }
+
+        /// <summary>The user cancels the next sign-ins instead of completing them (a host or test sets it).</summary>
+        public static bool CancelSignIn { get; set; }
+
+        /// <summary>
+        /// Sign-in in the browser: the sign-in page is opened (recorded like any URL) and, unless the
+        /// user cancels, its redirect to the app's callback is handed back with the tokens it carries.
+        /// </summary>
+        sealed class SignIn : Microsoft.Maui.Authentication.IWebAuthenticator
+        {
+            public Task<Microsoft.Maui.Authentication.WebAuthenticatorResult> AuthenticateAsync(Microsoft.Maui.Authentication.WebAuthenticatorOptions options)
+                => AuthenticateAsync(options, CancellationToken.None);
+
+            public async Task<Microsoft.Maui.Authentication.WebAuthenticatorResult> AuthenticateAsync(Microsoft.Maui.Authentication.WebAuthenticatorOptions options, CancellationToken cancellationToken)
+            {
+                lock (OpenedUrls) OpenedUrls.Add(options.Url!.ToString());
+                Console.WriteLine($"[sign-in] {options.Url}");
+                if (CancelSignIn) throw new TaskCanceledException("The user cancelled the sign-in");
+                using var http = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
+                using var response = await http.GetAsync(options.Url, cancellationToken);
+                var redirect = response.Headers.Location;
+                if (redirect == null || !redirect.ToString().StartsWith(options.CallbackUrl!.ToString()))
+                    throw new TaskCanceledException($"The sign-in page did not return to the app ({(int)response.StatusCode})");
+                return new Microsoft.Maui.Authentication.WebAuthenticatorResult(redirect);
             }
         }
 

@@ -129,11 +129,16 @@ namespace brirera.UI.Services.Interfaces
         public void HandleShareUrl(string url) => navigation.NavigateTo("/" + new Uri(url).GetComponents(UriComponents.Host | UriComponents.PathAndQuery, UriFormat.Unescaped));
     }
 
-    /// <summary>A notification opens its path, else its content: /{type}/{id}.</summary>
+    /// <summary>A notification opens its path, else its content: /{type}/{id}. Every notification handled is kept.</summary>
     public class NotificationHandlerService(INavigationService navigation) : INotificationHandlerService
     {
+        public static List<Models.Notification> Handled { get; } = new();
+
         public void HandleNotification(Models.Notification notification)
-            => navigation.NavigateTo(notification.Path ?? $"/{notification.Type.ToLowerInvariant()}/{notification.Id}");
+        {
+            lock (Handled) Handled.Add(notification);
+            navigation.NavigateTo(notification.Path ?? $"/{notification.Type.ToLowerInvariant()}/{notification.Id}");
+        }
     }
 }
 

@@ -1,5 +1,6 @@
 // Stand-in for the servers the app talks to: the analytics collector (POST /collect), the consent
-// SDK's server (the consent data document, its logo, vendor disclosures, consent logging) and, on a
+// SDK's server (the consent data document, its logo, vendor disclosures, consent logging), the
+// sign-in pages (GET /login/{provider} returns to the app's returnUrl with new tokens) and, on a
 // second port that speaks HTTP/2 without TLS, the app's API (GET /maintenance-status answers the
 // text of the maintenance file, read on each request; false while there is none).
 // Answers come from the data files beside this program and from what it is sent; "{server}" in
@@ -35,6 +36,8 @@ public sealed class StubServer : IAsyncDisposable
             k.Listen(System.Net.IPAddress.Loopback, apiPort, o => o.Protocols = Microsoft.AspNetCore.Server.Kestrel.Core.HttpProtocols.Http2);
         });
         _app = builder.Build();
+        _app.MapGet("/login/{provider}", (string provider, string returnUrl) =>
+            Results.Redirect($"{returnUrl}?access_token={provider}-{Guid.NewGuid():N}&refresh_token={Guid.NewGuid():N}"));
         _app.MapGet("/maintenance-status", () => Results.Text(File.Exists(MaintenanceFile) ? File.ReadAllText(MaintenanceFile).Trim() : "false"));
         _app.MapPost("/collect", async (HttpRequest req) =>
         {

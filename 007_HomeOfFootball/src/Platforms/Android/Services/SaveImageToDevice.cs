@@ -75,7 +75,7 @@ public class SaveImageToDevice :  ISaveImageToDevice
         
         values.Put(MediaStore.Images.ImageColumns.DisplayName, fileName);
         values.Put(MediaStore.Images.ImageColumns.MimeType, mimeType);
-        values.Put(MediaStore.Images.ImageColumns.DateTaken, timeStamp);
+        values.Put(MediaStore.Images.ImageColumns.DateTaken, timeStamp * 1000);
         values.Put(MediaStore.Images.ImageColumns.DateAdded, timeStamp);
         values.Put(MediaStore.Images.ImageColumns.DateModified, timeStamp);
         
@@ -106,7 +106,7 @@ public class SaveImageToDevice :  ISaveImageToDevice
 
         status = await Permissions.RequestAsync<Permissions.StorageWrite>();
 
-        if (!Permissions.ShouldShowRationale<Permissions.StorageWrite>())
+        if (status != PermissionStatus.Granted && !Permissions.ShouldShowRationale<Permissions.StorageWrite>())
         {
             result.OpenPermissionDrawer = true;
             result.Result = false;
