@@ -40,9 +40,6 @@ public class AppJoinTests : AppTestBase
     [Fact]
     public async Task Consent_banner_shows_on_the_first_launch_and_from_the_third_only_while_no_choice_is_stored()
     {
-        var profiles = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SOLVITRO", "Profiles");
-        if (Directory.Exists(profiles)) Directory.Delete(profiles, true);
-
         await LaunchAsync();
         await WaitFor(() => MopupService.Instance.PopupStack.Count == 1);
         Assert.IsType<BannerPage>(MopupService.Instance.PopupStack[0]);
@@ -59,7 +56,7 @@ public class AppJoinTests : AppTestBase
         Assert.Empty(MopupService.Instance.PopupStack);
         Assert.Equal(4, Preferences.Default.Get("numberOfTimesAppOpened", 0));
 
-        Directory.Delete(profiles, true);
+        Directory.Delete(TestDevice.ConsentProfiles, true);
         Preferences.Default.Remove("SolviTro_activeProfile");
         await LaunchAsync();
         await WaitFor(() => MopupService.Instance.PopupStack.Count == 1);

@@ -23,7 +23,7 @@ public abstract class AppTestBase : IAsyncLifetime
         Server = await StubServer.StartAsync(5072, 5071);
         Server.MaintenanceFile = Maintenance;
         File.WriteAllText(Maintenance, "false");
-        Preferences.Default.Clear();
+        TestDevice.FreshInstall();
         await MopupService.Instance.PopAllAsync();
         ConsentUiTests.NewProcess();
     }

@@ -17,4 +17,15 @@ static class TestDevice
         Android.AndroidDevice.SetActivity(new Android.App.Activity());
         _ = new Microsoft.Maui.Controls.Application(); // the running app, as on a phone (the SDKs' handlers read Application.Current)
     }
+
+    /// <summary>The consent SDK's profile folder on the device.</summary>
+    internal static string ConsentProfiles => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SOLVITRO", "Profiles");
+
+    /// <summary>No preferences and no stored consent: the device as after a fresh install.</summary>
+    internal static void FreshInstall()
+    {
+        Microsoft.Maui.Storage.Preferences.Default.Clear();
+        if (Directory.Exists(ConsentProfiles)) Directory.Delete(ConsentProfiles, true);
+        Directory.CreateDirectory(ConsentProfiles);
+    }
 }

@@ -15,10 +15,7 @@ public class ConsentEngineTests : IAsyncLifetime
     public async Task InitializeAsync()
     {
         _server = await StubServer.StartAsync();
-        Preferences.Default.Clear();
-        var profiles = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SOLVITRO", "Profiles");
-        if (Directory.Exists(profiles)) Directory.Delete(profiles, true);
-        Directory.CreateDirectory(profiles);
+        TestDevice.FreshInstall();
         Sdk.isDarkMode = false;
         Sdk.SolviTroEventsSubscription += OnEvent;
     }

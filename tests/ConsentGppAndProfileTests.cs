@@ -9,15 +9,13 @@ namespace Tests;
 public class ConsentGppAndProfileTests : IAsyncLifetime
 {
     static CMPSDK Sdk => CMPSDK.sharedInstance;
-    static string Profiles => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SOLVITRO", "Profiles");
+    static string Profiles => TestDevice.ConsentProfiles;
     StubServer _server = null!;
 
     public async Task InitializeAsync()
     {
         _server = await StubServer.StartAsync();
-        Preferences.Default.Clear();
-        if (Directory.Exists(Profiles)) Directory.Delete(Profiles, true);
-        Directory.CreateDirectory(Profiles);
+        TestDevice.FreshInstall();
     }
 
     public async Task DisposeAsync() => await _server.DisposeAsync();

@@ -22,10 +22,7 @@ public class ConsentUiTests : IAsyncLifetime
     public async Task InitializeAsync()
     {
         _server = await StubServer.StartAsync();
-        Preferences.Default.Clear();
-        var profiles = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SOLVITRO", "Profiles");
-        if (Directory.Exists(profiles)) Directory.Delete(profiles, true);
-        Directory.CreateDirectory(profiles);
+        TestDevice.FreshInstall();
         await MopupService.Instance.PopAllAsync();
         NewProcess();
         Screen.Root = null;
