@@ -1,5 +1,6 @@
 // Stand-in for the Android graphics and system surface the consent UI calls: colours, colour
-// filters on a switch's track, the OS version, the system properties and classes (Mono.Android).
+// filters on a switch's track, the web view and its settings, the OS version, the system properties
+// and classes (Mono.Android).
 using Android.Graphics.Drawables;
 
 namespace Android.Graphics
