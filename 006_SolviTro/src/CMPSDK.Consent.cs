@@ -76,7 +76,6 @@ namespace SolviTro
                 iabType = DomainData["IabType"]?.ToString() ?? "";
                 string dsid = sdkParams.TryGetValue("identifier", out var identifier) ? identifier : Preferences.Get("SolviTro_activeProfile", "");
                 loadProfile(dsid != "" ? dsid : Guid.NewGuid().ToString());
-                m_PreferenceCenterUIData = null;
                 dataForVendorList = buildDataForVendorList(m_serverData);
                 TELDANIX_performance_logger((int)performanceMetricEnum.iabVendorDataProcessTime, start, DateTime.Now);
 
@@ -86,6 +85,7 @@ namespace SolviTro
                 processGPPData();
                 dataForBanner = buildDataForBanner(m_serverData);
                 dataForPreferenceCenter = m_PreferenceCenterUIData = buildDataForPreferenceCenter(m_serverData);
+                addPreferenceCenterLookToVendorList();
                 refreshGroups();
                 decideBanner();
                 TELDANIX_performance_logger((int)performanceMetricEnum.teldaNixDataProcessTime, start, DateTime.Now);
@@ -132,15 +132,13 @@ namespace SolviTro
         }
 
         /// <summary>
-        /// The vendor list: the preference center's texts and colours (once built), the server's IAB purposes
-        /// (its "vendors" section) as groups and filters, and its IAB and Google vendors, each with
-        /// the toggles of its stored or staged choice.
+        /// The vendor list: the server's IAB purposes (its "vendors" section) as groups and filters,
+        /// its texts, and its IAB and Google vendors (their toggles are set by refreshGroups).
         /// </summary>
         private JObject buildDataForVendorList(JObject serverData)
         {
             JToken section = serverData["vendors"] ?? new JObject();
-            var data = (JObject)m_PreferenceCenterUIData?.DeepClone() ?? new JObject();
-            data.Remove("groups");
+            var data = new JObject();
             var purposes = new JArray(section["purposes"]?.Children<JProperty>().Select(p => new JObject
             {
                 ["OptanonGroupId"] = "IABV2_" + p.Name,
@@ -155,12 +153,6 @@ namespace SolviTro
             data["languageFromCulture"] = m_sdkParams.TryGetValue("languageCode", out var language) ? language : "en";
             data["vendorListPageHeaderTitle"] = MobileData.SelectToken("preferenceCenterData.vendorList.general.pageHeaderTitle");
             data["vendorListAllowAllConsentText"] = MobileData.SelectToken("preferenceCenterData.vendorList.general.allowAllConsentText");
-            data["vendorListBackgroundColorCalculated"] = data["backgroundColorCalculated"];
-            data["listItemTitleTextColorCalculated"] = data["purposeListItemTitleTextColorCalculated"];
-            data["applyFiltersText"] = data["sdklistApplyFiltersText"];
-            data["cancelFiltersText"] = data["sdklistCancelFiltersText"];
-            data["vendorListConsentText"] = data["purposeListItemConsentText"];
-            data["vendorListLegitInterestText"] = data["purposeListItemLegitInterestText"];
             data["vendorListPolicyLinkShow"] = true;
             foreach (var (key, text) in new[]
             {
@@ -178,19 +170,30 @@ namespace SolviTro
                 foreach (JObject vendor in section[list]?.Children<JObject>() ?? Enumerable.Empty<JObject>())
                 {
                     var copy = (JObject)vendor.DeepClone();
-                    string id = copy["id"].ToString();
-                    bool hasLegInt = copy["legIntPurposes"]?.Any() == true;
                     copy["isGoogleVendor"] = google;
                     copy["shouldShowVendor"] = true;
                     copy["shouldShowConsentToggleForVendor"] = google || copy["purposes"]?.Any() == true;
-                    copy["shouldShowLegitimateInterestToggleForVendor"] = hasLegInt;
-                    copy["vendorConsentToggleIsOn"] = storedValue(google ? GoogleVendors : Vendors, id) == 1;
-                    copy["vendorLegitimateInterestToggleIsOn"] = hasLegInt && storedValue(VendorsLegInt, id) != 0;
+                    copy["shouldShowLegitimateInterestToggleForVendor"] = copy["legIntPurposes"]?.Any() == true;
                     vendors.Add(copy);
                 }
             }
             data["vendors"] = vendors;
             return data;
+        }
+
+        /// <summary>The vendor list takes the preference center's texts and colours, some under the names it reads them by.</summary>
+        private void addPreferenceCenterLookToVendorList()
+        {
+            var data = (JObject)m_PreferenceCenterUIData.DeepClone();
+            data.Remove("groups");
+            data.Merge(dataForVendorList);
+            data["vendorListBackgroundColorCalculated"] = data["backgroundColorCalculated"];
+            data["listItemTitleTextColorCalculated"] = data["purposeListItemTitleTextColorCalculated"];
+            data["applyFiltersText"] = data["sdklistApplyFiltersText"];
+            data["cancelFiltersText"] = data["sdklistCancelFiltersText"];
+            data["vendorListConsentText"] = data["purposeListItemConsentText"];
+            data["vendorListLegitInterestText"] = data["purposeListItemLegitInterestText"];
+            dataForVendorList = data;
         }
 
         private void decideBanner()
@@ -269,7 +272,7 @@ namespace SolviTro
             return result;
         }
 
-        /// <summary>Gives each preference-center group the fields the UI reads, from the groups' tree and the store; rebuilds the vendor list.</summary>
+        /// <summary>Gives each preference-center group and each vendor the fields the UI reads, from the groups' tree and the store.</summary>
         private void refreshGroups()
         {
             if (m_PreferenceCenterUIData?["groups"] is not JArray groups) return;
@@ -294,7 +297,12 @@ namespace SolviTro
                     sdk["ShowAlwaysActive"] = isAlwaysActive(group);
                 }
             }
-            dataForVendorList = buildDataForVendorList(m_serverData);
+            foreach (JObject vendor in dataForVendorList?["vendors"]?.Children<JObject>() ?? Enumerable.Empty<JObject>())
+            {
+                string id = vendor["id"].ToString();
+                vendor["vendorConsentToggleIsOn"] = storedValue((bool)vendor["isGoogleVendor"] ? GoogleVendors : Vendors, id) == 1;
+                vendor["vendorLegitimateInterestToggleIsOn"] = (bool)vendor["shouldShowLegitimateInterestToggleForVendor"] && storedValue(VendorsLegInt, id) != 0;
+            }
         }
 
         private void stage(string section, string id, bool value) => m_changes[section][id] = value ? 1 : 0;
