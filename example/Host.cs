@@ -102,6 +102,10 @@ public sealed class Host
         }
     }
 
-    /// <summary>The back key: the top popup gets it first.</summary>
-    public void Back() => (MopupService.Instance.PopupStack.LastOrDefault() ?? Page).SendBackButtonPressed();
+    /// <summary>The back key: the top popup gets it first and, unless it keeps it, is closed (the popup library's default).</summary>
+    public void Back()
+    {
+        if (MopupService.Instance.PopupStack.LastOrDefault() is not { } popup) Page.SendBackButtonPressed();
+        else if (!popup.SendBackButtonPressed()) MopupService.Instance.PopAsync();
+    }
 }

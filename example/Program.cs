@@ -10,7 +10,10 @@ Console.WriteLine($"stub servers at {server.Url} and {server.ApiUrl}; the API's 
 
 var host = Host.Start(Host.Intent(args));
 await Show();
-while (Console.ReadLine() is { } line)
+// Ctrl+C or a TERM signal stops the servers' host, and the run ends with it.
+var stopped = new TaskCompletionSource<string?>();
+server.Stopping.Register(() => stopped.TrySetResult(null));
+while (await await Task.WhenAny(Task.Run(Console.ReadLine), stopped.Task) is { } line)
 {
     var (command, text) = line.Trim().IndexOf(' ') is var at and > 0 ? (line.Trim()[..at], line.Trim()[(at + 1)..]) : (line.Trim(), "");
     try

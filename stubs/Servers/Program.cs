@@ -5,4 +5,4 @@ var port = args.Length > 0 ? int.Parse(args[0]) : 5072;
 var apiPort = args.Length > 1 ? int.Parse(args[1]) : 5071;
 await using var server = await StubServer.StartAsync(port, apiPort);
 Console.WriteLine($"stub servers: collector at {server.Url}/collect, API at {server.ApiUrl} (maintenance: {server.MaintenanceFile})");
-await Task.Delay(Timeout.Infinite);
+server.Stopping.WaitHandle.WaitOne();

@@ -74,5 +74,8 @@ public sealed class StubServer : IAsyncDisposable
         return server;
     }
 
+    /// <summary>Signalled when the host stops on the console's Ctrl+C or TERM signal.</summary>
+    public CancellationToken Stopping => _app.Lifetime.ApplicationStopping;
+
     public ValueTask DisposeAsync() => _app.DisposeAsync();
 }
