@@ -48,16 +48,17 @@ public class AdSdkTests
     }
 
     [Fact]
-    public void A_failed_initialization_is_logged_and_not_called_back()
+    public void A_failed_initialization_is_logged_and_called_back_as_not_ready()
     {
-        var called = false;
+        var maps = new List<Dictionary<string, AdapterStatus>>();
         var log = new StringWriter();
         var stdout = Console.Out;
         Console.SetOut(log);
-        try { DalneRioAds.Initialize("", new Settings(false), _ => called = true); }
+        try { DalneRioAds.Initialize("", new Settings(false), status => maps.Add(status.GetAdapterStatusMap())); }
         finally { Console.SetOut(stdout); }
 
-        Assert.False(called);
+        var failure = Assert.Single(Assert.Single(maps)).Value;
+        Assert.Equal((AdapterState.NotReady, "App id is missing"), (failure.InitializationState, failure.Description));
         Assert.Contains("E/DalneRioClient_Android: App id is missing", log.ToString());
     }
 

@@ -29,6 +29,8 @@ namespace Platforms.Android
             {
                 global::Android.Util.Log.Error("DalneRioClient_Android", p0.ErrorMessage);
             }
+            var failure = new DalneRio.API.AdapterStatus(DalneRio.API.AdapterState.NotReady, p0.ErrorMessage, "DalneRio");
+            initCompleteAction?.Invoke(new InitializationStatusClient(new() { { failure.Name, failure } }));
         }
 
         /// <summary>
@@ -83,6 +85,8 @@ namespace Platforms.Android
             catch (Exception e)
             {
                 Log.Error(tag, "Initialize: " + e.Message);
+                var failure = new DalneRio.API.AdapterStatus(DalneRio.API.AdapterState.NotReady, e.Message, "DalneRio");
+                initCompleteAction?.Invoke(new InitializationStatusClient(new() { { failure.Name, failure } }));
             }
         }
         
