@@ -73,23 +73,21 @@ namespace SolviTro
 
                 FileInfo[] fileList = dir.GetFiles();
 
-                // Every earlier logo file whose name starts with this prefix is removed before the
-                // new download, so only one copy stays on disk. This runs even if the download
-                // below then fails.
+                // DownloadFile blocks this thread until the whole image is written. A bad URL or a
+                // network error throws, and the catch below logs and rethrows it, so the caller
+                // gets no result at all; the earlier logo and its stored path are then kept.
+                sharedWebClient.DownloadFile(new System.Uri(logoURLForPC), subfolderPath);
+
+                // Every earlier logo file whose name starts with this prefix is removed after the
+                // new download, so only one copy stays on disk.
                 foreach (FileInfo file in fileList)
                 {
                     if(file.Name.StartsWith("preferenceCenterBrandingLogo"))
                         File.Delete(file.FullName);
                 }
 
-                // The new path is saved before the download, so the stored path names a file that
-                // does not exist yet until DownloadFile returns.
+                // The new path is saved once its file exists.
                 Preferences.Set("brandingLogoPath_PC", subfolderPath);
-
-                // DownloadFile blocks this thread until the whole image is written. A bad URL or a
-                // network error throws, and the catch below logs and rethrows it, so the caller
-                // gets no result at all.
-                sharedWebClient.DownloadFile(new System.Uri(logoURLForPC), subfolderPath);
 
 
                 ret["logoLocalPathForPC"] = subfolderPath;

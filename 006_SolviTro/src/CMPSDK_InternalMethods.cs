@@ -65,21 +65,22 @@ namespace SolviTro
                 // O-279003-lifecycle_bug_fix:
                 string localPath = string.Format("{0}/bannerBrandingLogo_{1}.png", m_SolviTro_ImagesDirectory, DateTime.Now.Ticks);
                 DirectoryInfo directory = new DirectoryInfo(m_SolviTro_ImagesDirectory);
-                // The stored path is set before the old files are deleted and the download runs.
-                // If the download throws, the preference already points at a file that may not
-                // exist.
+                System.IO.FileInfo[] earlierLogos = directory.GetFiles();
+
+                // The download is synchronous and runs on every call, unlike the older branch,
+                // which skips it when the URL is unchanged. If it throws, the earlier logo and the
+                // stored path are kept.
+                sharedWebClient.DownloadFile(new Uri(logoURLString), localPath);
+
+                // The stored path is set once the new file exists.
                 Preferences.Set("brandingLogoPath", localPath);
 
                 // Every earlier logo with the bannerBrandingLogo prefix is removed, including the
                 // pre-6.24 fixed name, so only the new download is left.
-                foreach (System.IO.FileInfo file in directory.GetFiles())
+                foreach (System.IO.FileInfo file in earlierLogos)
                 {
                     if (file.Name.StartsWith("bannerBrandingLogo")) File.Delete(file.FullName);
                 }
-
-                // The download is synchronous and runs on every call, unlike the older branch,
-                // which skips it when the URL is unchanged.
-                sharedWebClient.DownloadFile(new Uri(logoURLString), localPath);
 
                 dataForBanner["logoLocalPathForBanner"] = localPath;
                 dataMapper.Add("bannerData.general.layoutHeight", "layoutHeight");
