@@ -97,10 +97,11 @@ public class AppTests : AppTestBase
     {
         var host = await StartAppAsync();
         var session = Constants.SessionId;
+        Constants.LastActiveTimestamp = DateTime.UtcNow.AddSeconds(-121); // two minutes in the foreground
 
         host.Sleep();
         await WaitFor(() => Collected("session_end").Length == 1);
-        Assert.NotNull(Collected("session_end")[0]["properties"]!["time_spent_seconds"]);
+        Assert.Equal(121, (int)Collected("session_end")[0]["properties"]!["time_spent_seconds"]!);
         Assert.False(MauiProgram.IsForeground);
 
         host.Resume();

@@ -96,7 +96,7 @@ public partial class App : Microsoft.Maui.Controls.Application
                 _logger.LogWarning(ex, "Exception while obtaining user id during startup");
             }
 
-            // The session start and the sleep duration are measured from this timestamp.
+            // The time spent until the next sleep is measured from this timestamp.
             Constants.LastActiveTimestamp = DateTime.UtcNow;
 
             _analyticsClient.Collect(Constants.DeviceId, EventId.SessionStarted, Constants.SessionId, string.Empty, Constants.UserId);
@@ -122,6 +122,9 @@ public partial class App : Microsoft.Maui.Controls.Application
                 Convert.ToInt32(DateTime.UtcNow.Subtract(Constants.LastActiveTimestamp).TotalSeconds)
             }
         });
+
+        // From here the timestamp marks the sleep, so OnResume measures the time away.
+        Constants.LastActiveTimestamp = DateTime.UtcNow;
     }
     
     protected override void OnResume()

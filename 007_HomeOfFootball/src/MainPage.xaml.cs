@@ -96,6 +96,7 @@ namespace HomeOfFootball
             blazorWebView.BlazorWebViewInitializing += BlazorWebViewInitializing;
             blazorWebView.BlazorWebViewInitialized += BlazorWebViewInitialized;
             blazorWebView.UrlLoading += WebView_UrlLoading;
+            Loaded -= MainPageLoaded;
             Loaded += MainPageLoaded;
         }
 
