@@ -15,7 +15,8 @@ static class TestDevice
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", data);
         Android.AndroidDevice.Install(Path.Combine(data, "device"));
         Android.AndroidDevice.SetActivity(new Android.App.Activity());
-        _ = new Microsoft.Maui.Controls.Application(); // the running app, as on a phone (the SDKs' handlers read Application.Current)
+        // The running app with its window, as on a phone (the SDKs' handlers read Application.Current; popups open over the window's page).
+        ((IApplication)new Microsoft.Maui.Controls.Application { MainPage = new ContentPage() }).CreateWindow(null);
     }
 
     /// <summary>The consent SDK's profile folder on the device.</summary>

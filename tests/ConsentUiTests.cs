@@ -1,6 +1,7 @@
 using System.Reflection;
 using cmp;
 using cmp.SolviTroSDK.Helpers;
+using LORRELIX.SolviTroSDK.Helpers;
 using Example;
 using LORRELIX.SolviTroSDK.MainUI.Models;
 using LORRELIX.SolviTroSDK.MainUI.Views;
@@ -69,6 +70,8 @@ public class ConsentUiTests : IAsyncLifetime
         Assert.Contains("We and our 2 partners use data.", Shown);
         Assert.Contains(banner.ViewModel.DescriptionTextFormatted.Spans, s => s.Text == "2" && s.FontAttributes == FontAttributes.Bold);
         Assert.Contains("[Accept All]", Shown);
+        ZalsaLix.printBannerDisplayReason();
+        Assert.Equal(101, Sdk.bannerDisplayReasonCode);
 
         Screen.Tap("Accept All");
 
@@ -76,6 +79,25 @@ public class ConsentUiTests : IAsyncLifetime
         await WaitFor(() => !Sdk.showBanner);
         Assert.Equal(1, Sdk.getConsentStatusForCategory("C0002"));
         Assert.True(VendorsDataModel.RestartVendorListValues);
+    }
+
+    [Fact]
+    public async Task Banner_markup_keeps_only_complete_pairs_and_the_two_thirds_layout_gives_the_banner_two_thirds()
+    {
+        static string[] Spans(string text)
+        {
+            var build = Task.Run(() => FormatHtmlString.CreateFormattedStringFromHtmlString(text, "14", "#000000", "#0000ff"));
+            Assert.True(build.Wait(TimeSpan.FromSeconds(2)));
+            return build.Result.Spans.Select(s => s.Text).ToArray();
+        }
+        Assert.Equal(["See <a href=\"x\">open ", "2", " partners"], Spans("See <a href=\"x\">open <b>2</b> partners"));
+        Assert.Equal(["a</b> b ", "c"], Spans("a</b> b <b>c</b>"));
+
+        await StartAsync();
+        var data = (Newtonsoft.Json.Linq.JObject)Sdk.dataForBanner.DeepClone();
+        data["layoutHeight"] = "two_third";
+        var layout = new LORRELIX.SolviTroSDK.Models.BannerDataModel(data);
+        Assert.Equal((new GridLength(1, GridUnitType.Star), new GridLength(2, GridUnitType.Star)), (layout.LayoutHeightFirstHalf, layout.LayoutHeightSecondHalf));
     }
 
     [Fact]
@@ -125,6 +147,14 @@ public class ConsentUiTests : IAsyncLifetime
         Screen.Tap("Allow All");
         await WaitFor(() => Sdk.getConsentStatusForCategory("C0005") == 1);
         Assert.Empty(MopupService.Instance.PopupStack);
+
+        await _vm.LoadBanner();
+        Screen.Tap("Cookie Settings");
+        Screen.Tap("Close");
+        Assert.IsType<BannerPage>(Assert.Single(MopupService.Instance.PopupStack));
+        Screen.Tap("Cookie Settings");
+        Sdk.saveChanges();
+        Assert.IsType<BannerPage>(Assert.Single(MopupService.Instance.PopupStack));
     }
 
     [Fact]
@@ -152,6 +182,11 @@ public class ConsentUiTests : IAsyncLifetime
         Screen.Tap("<");
         Screen.Tap("<");
         Assert.IsType<PreferenceCenterPage>(MopupService.Instance.PopupStack[^1]);
+
+        Screen.Tap("Targeting");
+        Screen.Toggle("Targeting");
+        Screen.Tap("<");
+        Assert.Contains("Targeting (on)", Top);
     }
 
     static string Top => Shown[Shown.LastIndexOf("== ")..];
@@ -198,6 +233,24 @@ public class ConsentUiTests : IAsyncLifetime
 
         await WaitFor(() => VendorOn("812") && VendorOn("g-89"));
         Assert.False(VendorOn("755"));
+    }
+
+    [Fact]
+    public async Task Vendor_purpose_filter_also_shows_a_vendor_that_claims_the_purpose_only_under_legitimate_interest()
+    {
+        var data = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(_server.ConsentDataFile))!;
+        data["vendors"]!["iab"]![0]!["purposes"] = new System.Text.Json.Nodes.JsonArray();
+        data["vendors"]!["iab"]![0]!["legIntPurposes"] = new System.Text.Json.Nodes.JsonArray(2);
+        _server.ConsentDataFile = Path.Combine(Path.GetTempPath(), $"li-{Guid.NewGuid():N}.json");
+        File.WriteAllText(_server.ConsentDataFile, data.ToJsonString());
+        await StartAsync();
+        await _vm.LoadVendorList();
+
+        Screen.Tap("Filter");
+        Screen.Tap("Use limited data to select advertising");
+        Screen.Tap("Apply");
+        Assert.Contains("Ad Exchange One", Top);
+        Assert.DoesNotContain("Measure Co", Top);
     }
 
     [Fact]

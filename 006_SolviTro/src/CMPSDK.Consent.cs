@@ -391,7 +391,6 @@ namespace SolviTro
         {
             m_changes = newSections();
             refreshGroups();
-            raise(SolviTroEvent.EventNamesEnum.RequestPreferenceCenterClosed);
         }
 
         /// <summary>The data subject shown in the preference center: the server's texts (MobileData.preferenceCenterData.dsid) with this profile's id and consent time.</summary>

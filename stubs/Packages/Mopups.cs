@@ -1,5 +1,6 @@
-// Stand-in for the Mopups package: a popup stack over the app's pages. Push and pop raise the
-// pages' appearing and disappearing as the real popups do; the animations are only kept.
+// Stand-in for the Mopups package: a popup stack over the app's pages. A pushed page is placed over
+// the page of the app's window (its parent until it is popped), and push and pop raise the pages'
+// appearing and disappearing as the real popups do; the animations are only kept.
 using Microsoft.Maui.Hosting;
 using Mopups.Animations.Base;
 using Mopups.Enums;
@@ -55,6 +56,7 @@ namespace Mopups.Services
             public Task PushAsync(PopupPage page, bool animate = true)
             {
                 lock (_stack) _stack.Add(page);
+                page.Parent ??= Application.Current?.Windows.FirstOrDefault()?.Page;
                 page.SendAppearing();
                 return Task.CompletedTask;
             }
@@ -69,6 +71,7 @@ namespace Mopups.Services
                     _stack.RemoveAt(_stack.Count - 1);
                 }
                 page.SendDisappearing();
+                page.Parent = null;
                 return Task.CompletedTask;
             }
 

@@ -33,9 +33,9 @@ namespace LORRELIX.SolviTroSDK.Helpers
 
             int startIndex = 0;
             int boldStartIndex = descriptionText.IndexOf("<b>", StringComparison.OrdinalIgnoreCase);
-            int boldEndIndex = descriptionText.IndexOf("</b>", StringComparison.OrdinalIgnoreCase);
+            int boldEndIndex = descriptionText.IndexOf("</b>", Math.Max(boldStartIndex, startIndex), StringComparison.OrdinalIgnoreCase);
             int linkStartIndex = descriptionText.IndexOf("<a", StringComparison.OrdinalIgnoreCase);
-            int linkEndIndex = descriptionText.IndexOf("</a>", StringComparison.OrdinalIgnoreCase);
+            int linkEndIndex = descriptionText.IndexOf("</a>", Math.Max(linkStartIndex, startIndex), StringComparison.OrdinalIgnoreCase);
 
 
             // Only complete pairs count here. Text with "<b>" but no "</b>" comes back as one
@@ -56,9 +56,9 @@ namespace LORRELIX.SolviTroSDK.Helpers
                     int currentEndIndex;
                     bool isBold;
 
-                    // Each pass handles the complete pair that starts first. A bold pair that
-                    // starts before any "<a" is taken first.
-                    if (boldStartIndex != -1 && boldEndIndex != -1 && (linkStartIndex == -1 || boldStartIndex < linkStartIndex))
+                    // Each pass handles the complete pair that starts first. A bold pair is taken
+                    // when it starts before the link or the link has no closing tag.
+                    if (boldStartIndex != -1 && boldEndIndex != -1 && (linkStartIndex == -1 || linkEndIndex == -1 || boldStartIndex < linkStartIndex))
                     {
                         currentStartIndex = boldStartIndex;
                         currentEndIndex = boldEndIndex;
@@ -87,7 +87,7 @@ namespace LORRELIX.SolviTroSDK.Helpers
 
                         // fontSize must parse as a number and textColor as a hex color, or this
                         // throws. Plain spans get neither value.
-                        label.Spans.Add(new Microsoft.Maui.Controls.Span { FontAttributes = Microsoft.Maui.Controls.FontAttributes.Bold, Text = boldText, FontSize = Convert.ToDouble(fontSize), TextColor = Microsoft.Maui.Graphics.Color.FromArgb(textColor) });
+                        label.Spans.Add(new Microsoft.Maui.Controls.Span { FontAttributes = Microsoft.Maui.Controls.FontAttributes.Bold, Text = boldText, FontSize = Convert.ToDouble(fontSize, System.Globalization.CultureInfo.InvariantCulture), TextColor = Microsoft.Maui.Graphics.Color.FromArgb(textColor) });
 
                     }
                     else
@@ -110,7 +110,7 @@ namespace LORRELIX.SolviTroSDK.Helpers
                             {
                                 string link = match.Groups[1].Value;
 
-                                Microsoft.Maui.Controls.Span urlspan = new Microsoft.Maui.Controls.Span { Text = " " + linkText + " ", TextColor = Microsoft.Maui.Graphics.Color.FromArgb(linkTextColor), FontSize = Convert.ToDouble(fontSize), TextDecorations = Microsoft.Maui.TextDecorations.Underline };
+                                Microsoft.Maui.Controls.Span urlspan = new Microsoft.Maui.Controls.Span { Text = " " + linkText + " ", TextColor = Microsoft.Maui.Graphics.Color.FromArgb(linkTextColor), FontSize = Convert.ToDouble(fontSize, System.Globalization.CultureInfo.InvariantCulture), TextDecorations = Microsoft.Maui.TextDecorations.Underline };
 
                                     urlspan.GestureRecognizers.Add(new Microsoft.Maui.Controls.TapGestureRecognizer { Command = LinkTapGesture, CommandParameter = link });
                                
@@ -124,9 +124,9 @@ namespace LORRELIX.SolviTroSDK.Helpers
                     startIndex = currentEndIndex + 4;
 
                     boldStartIndex = descriptionText.IndexOf("<b>", startIndex, StringComparison.OrdinalIgnoreCase);
-                    boldEndIndex = descriptionText.IndexOf("</b>", startIndex, StringComparison.OrdinalIgnoreCase);
+                    boldEndIndex = descriptionText.IndexOf("</b>", Math.Max(boldStartIndex, startIndex), StringComparison.OrdinalIgnoreCase);
                     linkStartIndex = descriptionText.IndexOf("<a", startIndex, StringComparison.OrdinalIgnoreCase);
-                    linkEndIndex = descriptionText.IndexOf("</a>", startIndex, StringComparison.OrdinalIgnoreCase);
+                    linkEndIndex = descriptionText.IndexOf("</a>", Math.Max(linkStartIndex, startIndex), StringComparison.OrdinalIgnoreCase);
                 }
 
                 // Any text after the last pair is added as an unstyled span.

@@ -234,7 +234,7 @@ public class BannerDataModel
             case "two_third":
                 IsFullScreen = false;
                 LayoutHeightFirstHalf = new GridLength(1, GridUnitType.Star);
-                LayoutHeightSecondHalf = new GridLength(3, GridUnitType.Star);
+                LayoutHeightSecondHalf = new GridLength(2, GridUnitType.Star);
                 FullSizeBackgroundColor = Colors.Transparent.ToArgbHex(true);
                 break;
             case "one_third":

@@ -16,11 +16,11 @@ namespace LORRELIX.SolviTroSDK.MainUI.Models
         #region CONSTANTS
         /// <summary>
         /// Character counts above which button text is treated as wrapping to two lines. The
-        /// smaller limit of 18 is for a full-width button and the larger limit of 30 is for
+        /// larger limit of 30 is for a full-width button and the smaller limit of 18 is for
         /// half-width buttons.
         /// </summary>
-        const int _textLenghtFullWidth = 18;
-        const int _textLenghtHalfWidth = 30;
+        const int _textLenghtFullWidth = 30;
+        const int _textLenghtHalfWidth = 18;
         /// <summary>
         /// Button heights used for one and two lines of text.
         /// </summary>
@@ -322,8 +322,8 @@ namespace LORRELIX.SolviTroSDK.MainUI.Models
             // A zero star width collapses the button column, while one star shares the row with
             // the other visible button.
             AcceptButtonGridSize = AcceptAllButtonShow ? new Microsoft.Maui.GridLength(1, Microsoft.Maui.GridUnitType.Star) : new Microsoft.Maui.GridLength(0, Microsoft.Maui.GridUnitType.Star);
-            // Provisional height that assumes full width. For example, a 19-character text gives
-            // 70 and an 18-character text gives 42. A null text compares false, so it gets 42.
+            // Provisional height that assumes full width. For example, a 31-character text gives
+            // 70 and a 30-character text gives 42. A null text compares false, so it gets 42.
             AcceptAllButtonCustomHeight = (AcceptAllButtonText?.Length > _textLenghtFullWidth) ? _twoLineTextHeight : _oneLineTextHeight;
         }
 
@@ -338,9 +338,9 @@ namespace LORRELIX.SolviTroSDK.MainUI.Models
             //Handle if accept all button is visible
             if (RejectAllButtonShow && AcceptAllButtonShow) //Both buttons are visible update their sizes
             {
-                // Both buttons sit side by side here, so the longer 30-character limit applies
-                // before wrapping. For example, a 25-character text gets 42 here but 70 when shown
-                // alone, where the limit is 18.
+                // Both buttons sit side by side here, so the shorter 18-character limit applies
+                // before wrapping. For example, a 25-character text gets 70 here but 42 when shown
+                // alone, where the limit is 30.
                 RejectAllButtonCustomHeight = (RejectAllButtonText?.Length > _textLenghtHalfWidth) ? _twoLineTextHeight : _oneLineTextHeight;
                 // This overwrites the height SetAcceptAllButtonProps computed, now that the reject
                 // button's visibility is known.
@@ -362,7 +362,7 @@ namespace LORRELIX.SolviTroSDK.MainUI.Models
             SavePreferencesButtonColor = data["savePreferencesButtonColorCalculated"]?.ToString();
             SavePreferencesButtonFontSize = data["savePreferencesButtonFontSize"]?.ToString();
             SavePreferencesButtonBorderRadius = data["savePreferencesButtonBorderRadius"]?.ToString();
-            // Uses the full-width limit, so any text over 18 characters gets the two-line height
+            // Uses the full-width limit, so any text over 30 characters gets the two-line height
             // of 70.
             ConfirmMyChoisesButtonCustomHeight = (SavePreferencesButtonText?.Length > _textLenghtFullWidth) ? _twoLineTextHeight : _oneLineTextHeight;
         }
@@ -404,6 +404,7 @@ namespace LORRELIX.SolviTroSDK.MainUI.Models
         public void UpdateConsentsUI(JArray newGroups)
         {
             var parentListData = newGroups?.ToObject<List<ConsentModel>>();
+            if (parentListData == null || ParentGroups == null) return;
 
             foreach (ConsentModel model in parentListData)
             {

@@ -21,11 +21,10 @@ namespace LORRELIX.SolviTroSDK.MainUI.Models
         public VendorDetailsDataModel(JObject dataForVendors, VendorModel selectedVendor)
         {
             // The vendor is assigned before any data step because the steps from SetLinksProps
-            // onward read CurrentVendor. Without a vendor, the steps that iterate its collections
-            // or set its Lifespan cannot run.
+            // onward read CurrentVendor. Without a vendor no data step runs.
             if (selectedVendor != null) SetCurrentVendorDetailsProps(selectedVendor);
 
-            if (dataForVendors != null)
+            if (dataForVendors != null && selectedVendor != null)
             {
                 SetGeneralVendorsDetailsProps(dataForVendors);
                 SetHeadersVendorDetailsProps(dataForVendors);

@@ -15,11 +15,7 @@ namespace LORRELIX.SolviTroSDK.MainUI.ViewModels
 {
     public class BannerViewModel : ViewModelBase
     {
-        /// <summary>
-        /// Static, so every BannerViewModel shares this field and each new instance replaces the
-        /// data earlier instances read in InitialSetup.
-        /// </summary>
-        private static JObject _dataForBanner = null;
+        private JObject _dataForBanner = null;
         private BannerDataModel _bannerData = null;
         private FormattedString _additionalDescriptionTextFormatted = new FormattedString();
         private FormattedString _descriptionTextFormatted = new FormattedString();

@@ -24,12 +24,8 @@ namespace LORRELIX.SolviTroSDK.MainUI.ViewModels
 
         #region Properties
 
-        /// <summary>
-        /// Static, so a second instance overwrites the data and origin of the first; InitialSetup
-        /// always reads whatever the latest constructor stored.
-        /// </summary>
-        private static JObject _data;
-        private static string _from;
+        private JObject _data;
+        private string _from;
         private string _applyChangesBackgroundColor;
         private string _applyChangesCornerRadius;
         private string _applyChangesFontSize;

@@ -15,12 +15,8 @@ namespace LORRELIX.SolviTroSDK.MainUI.ViewModels
     {
         #region Properties
 
-        /// <summary>
-        /// Static and shared by all instances, like RequestedOptanonGroupId; a new instance
-        /// replaces both for any instance still alive.
-        /// </summary>
-        private static JObject _dataForSdkList;
-        internal static string RequestedOptanonGroupId;
+        private JObject _dataForSdkList;
+        internal string RequestedOptanonGroupId;
         /// <summary>
         /// Placeholder colours; SetFilterIconStyle replaces both from the settings during
         /// InitialSetup, and either may become null if its key is missing.
@@ -99,10 +95,9 @@ namespace LORRELIX.SolviTroSDK.MainUI.ViewModels
             if (_dataForSdkList != null)
             {
                 SdkListData = new SdkListDataModel(_dataForSdkList);
-                // Set from the placeholder before SetFilterIconStyle replaces it, so the icon
-                // keeps the default colour unless a filter is applied later.
-                FilterIconColor = FilterInactiveColor;
                 SetFilterIconStyle();
+                // Set from the configured inactive colour, as when the filters are cleared.
+                FilterIconColor = FilterInactiveColor;
                 SetFiltersListForSdk();
                 SetShowAllowAllConsentToggle();
                 UpdateCookiesUI();
@@ -216,8 +211,8 @@ namespace LORRELIX.SolviTroSDK.MainUI.ViewModels
         /// </summary>
         public void SearchSdkItem(string textToSearch)
         {
-            SearchText = textToSearch;
-            SdkListData.FilteredFirstPartyCookies = new ObservableCollection<FirstPartyCookieModel>(SdkListData.FirstPartyCookies.Where(sdkItem => sdkItem.Name.ToLower().Contains(textToSearch?.ToLower())));
+            SearchText = textToSearch ?? "";
+            SdkListData.FilteredFirstPartyCookies = new ObservableCollection<FirstPartyCookieModel>(SdkListData.FirstPartyCookies.Where(sdkItem => sdkItem.Name.ToLower().Contains(SearchText.ToLower())));
             ValidateAllToggleShouldChange();
         }
 

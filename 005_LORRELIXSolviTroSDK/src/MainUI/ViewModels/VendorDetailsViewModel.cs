@@ -13,12 +13,8 @@ namespace LORRELIX.SolviTroSDK.MainUI.ViewModels
     {
         #region Properties
 
-        /// <summary>
-        /// Static, so the latest constructor call decides what InitialSetup reads for every
-        /// instance.
-        /// </summary>
-        private static JObject _dataForVendors;
-        private static VendorModel _selectedVendor;
+        private JObject _dataForVendors;
+        private VendorModel _selectedVendor;
         private VendorDetailsDataModel _vendorData;
 
         public VendorDetailsDataModel VendorData

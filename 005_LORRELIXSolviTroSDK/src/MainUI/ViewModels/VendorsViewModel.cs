@@ -381,7 +381,7 @@ namespace LORRELIX.SolviTroSDK.MainUI.ViewModels
                 foreach (var iabVendor in VendorsData.VendorsList)
                     if (iabVendor.Features.Count > 0 && iabVendor.Features.Any(v => featuresSelected.Contains(v)))
                         iabVendor.ShouldShowVendor = true;
-                    else if (iabVendor.Purposes.Count > 0 && 
+                    else if ((iabVendor.Purposes.Count > 0 || iabVendor.LegIntPurposes.Count > 0) && 
                         (iabVendor.Purposes.Any(v => purposesSelected.Contains(v)) || iabVendor.LegIntPurposes.Any(v => purposesSelected.Contains(v))))
                         iabVendor.ShouldShowVendor = true;
                     else if (iabVendor.SpecialPurposes.Count > 0 && iabVendor.SpecialPurposes.Any(v => specialPurposesSelected.Contains(v)))

@@ -31,11 +31,12 @@ public partial class CloseButton : ContentView
     {
         base.OnBindingContextChanged();
 
-        // An external CloseButtonViewModel is kept as is and leaves ViewModel unset. Otherwise one
+        // An external CloseButtonViewModel is kept as is and becomes ViewModel. Otherwise one
         // is built from OpenView, so OpenView must already be "Banner" or "PreferenceCenter" when
         // the binding context changes.
-        if (BindingContext is CloseButtonViewModel)
+        if (BindingContext is CloseButtonViewModel external)
         {
+            ViewModel = external;
             InitializeComponent();
         }
         else

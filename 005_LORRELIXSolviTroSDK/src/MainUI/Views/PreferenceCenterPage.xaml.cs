@@ -112,9 +112,9 @@ namespace LORRELIX.SolviTroSDK.MainUI.Views
         //SDK event handler
         private void SDKEventHandler(object sender, SolviTroEventArgs e)
         {
-            // Other SDK events are ignored; only the preference-centre-closed request refreshes
-            // the groups.
-            if (e.eventName == SolviTroEvent.EventNamesEnum.RequestPreferenceCenterClosed)
+            // A secondary layer load refreshes the groups and a close request closes the page;
+            // other SDK events are ignored.
+            if (e.eventName == SolviTroEvent.EventNamesEnum.SECONDARY_LAYER_DID_LOAD)
             {
                 var consentData = SolviTro.CMPSDK.sharedInstance.dataForPreferenceCenter;
                 JArray _groupsData = new JArray();
@@ -136,6 +136,8 @@ namespace LORRELIX.SolviTroSDK.MainUI.Views
                 }
                 ViewModel.UpdateGroupsData(_groupsData);
             }
+            else if (e.eventName == SolviTroEvent.EventNamesEnum.RequestPreferenceCenterClosed)
+                ClosePreferenceCenterPage();
         }
 
         private async void PurposeClicked(Object sender, EventArgs e)

@@ -45,8 +45,7 @@ public partial class VendorDetailsPage : PopupPage
         if (ViewModel.VendorData.IabType == iab2v2)
         {
             var urls = ViewModel.VendorData.CurrentVendor.Urls;
-            // This throws if Urls is null; the same lookup in VendorsPage uses a null-conditional.
-            var iab2v2PrivacyLink = urls.FirstOrDefault(url => url.LangId == ViewModel.VendorData.LanguageFromCulture);
+            var iab2v2PrivacyLink = urls?.FirstOrDefault(url => url.LangId == ViewModel.VendorData.LanguageFromCulture);
 
             if(iab2v2PrivacyLink != null)
                 privacyUrl = iab2v2PrivacyLink.Privacy;
@@ -66,9 +65,9 @@ public partial class VendorDetailsPage : PopupPage
         if (ViewModel.VendorData.IabType == iab2v2)
         {
             var urls = ViewModel.VendorData.CurrentVendor.Urls;
-            var iab2v2PrivacyLink = urls.FirstOrDefault(url => url.LangId == ViewModel.VendorData.LanguageFromCulture);
+            var iab2v2PrivacyLink = urls?.FirstOrDefault(url => url.LangId == ViewModel.VendorData.LanguageFromCulture);
             
-            if(iab2v2PrivacyLink != null)
+            if(!string.IsNullOrEmpty(iab2v2PrivacyLink?.LegIntClaim))
                 await Browser.OpenAsync(iab2v2PrivacyLink.LegIntClaim, BrowserLaunchMode.SystemPreferred);
         }
         

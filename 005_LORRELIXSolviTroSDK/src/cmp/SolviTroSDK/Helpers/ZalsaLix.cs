@@ -65,11 +65,10 @@ namespace cmp.SolviTroSDK.Helpers
         }
 
         /// <summary>
-        /// The stored reason code is overwritten with a fixed value before it is printed.
+        /// Prints the reason code the SDK computed for showing or not showing the banner.
         /// </summary>
         static public void printBannerDisplayReason()
         {
-            SolviTro.CMPSDK.sharedInstance.bannerDisplayReasonCode = 110;
             SolviTro.CMPSDK.sharedInstance.printBannerDisplayReason();
         }
 
