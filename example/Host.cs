@@ -71,7 +71,14 @@ public sealed class Host
     {
         var context = new MauiContext(Services);
         var handlers = Services.GetRequiredService<IMauiHandlersFactory>();
-        foreach (var view in new[] { element }.Concat(((IVisualTreeElement)element).GetVisualTreeDescendants().OfType<Element>()).OfType<VisualElement>())
+        IReadOnlyList<IVisualTreeElement> tree;
+        while (true)
+        {
+            // The app changes its views on its own thread; a read that meets a change is read again.
+            try { tree = ((IVisualTreeElement)element).GetVisualTreeDescendants(); break; }
+            catch (InvalidOperationException) { }
+        }
+        foreach (var view in new[] { element }.Concat(tree.OfType<Element>()).OfType<VisualElement>())
         {
             if (view.Handler == null && handlers.GetHandlerType(view.GetType()) is { } type && type.Assembly != typeof(IViewHandler).Assembly)
                 view.ToHandler(context);

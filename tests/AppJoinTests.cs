@@ -25,22 +25,10 @@ public class AppJoinTests : AppTestBase
     static DalneRio.Controls.BannerAdView.BannerAdView Banner(Host host, string placement)
         => Layout(host).Children.OfType<DalneRio.Controls.BannerAdView.BannerAdView>().Single(b => b.PlacementId == placement);
 
-    /// <summary>A launch in a new process: the SDKs' handlers of the earlier launch are gone; returns when the consent SDK has started.</summary>
-    async Task<Host> LaunchAsync()
-    {
-        ConsentUiTests.NewProcess();
-        var ready = false;
-        CMPSDK.sharedInstance.SolviTroEventsSubscription += (_, e) => ready |= e.eventName == SolviTroEvent.EventNamesEnum.otConsentDataIsReady;
-        var launch = Preferences.Default.Get("numberOfTimesAppOpened", 1);
-        var host = await StartAppAsync();
-        if (launch != 2) await WaitFor(() => ready);
-        return host;
-    }
-
     [Fact]
     public async Task Consent_banner_shows_on_the_first_launch_and_from_the_third_only_while_no_choice_is_stored()
     {
-        await LaunchAsync();
+        await StartAppAsync();
         await WaitFor(() => MopupService.Instance.PopupStack.Count == 1);
         Assert.IsType<BannerPage>(MopupService.Instance.PopupStack[0]);
         Assert.Contains("<web view", Screen.Render());
@@ -48,17 +36,17 @@ public class AppJoinTests : AppTestBase
         Assert.Empty(MopupService.Instance.PopupStack);
         await WaitFor(() => CMPSDK.sharedInstance.getConsentStatusForCategory("C0002") == 1);
 
-        await LaunchAsync();
+        await StartAppAsync();
         await Task.Delay(300);
         Assert.Empty(MopupService.Instance.PopupStack);
-        await LaunchAsync();
+        await StartAppAsync();
         await Task.Delay(300);
         Assert.Empty(MopupService.Instance.PopupStack);
         Assert.Equal(4, Preferences.Default.Get("numberOfTimesAppOpened", 0));
 
         Directory.Delete(TestDevice.ConsentProfiles, true);
         Preferences.Default.Remove("SolviTro_activeProfile");
-        await LaunchAsync();
+        await StartAppAsync();
         await WaitFor(() => MopupService.Instance.PopupStack.Count == 1);
     }
 
@@ -81,8 +69,9 @@ public class AppJoinTests : AppTestBase
     [Fact]
     public async Task Ads_show_hide_and_reload_the_banners_and_the_prediction_banner_loads_once()
     {
+        var started = AdNetwork.Requests.Count;
         var host = await StartAppAsync();
-        await WaitFor(() => Requests("/YOUR_DALNERIO_APP_ID/mid1").Length > 0);
+        await WaitFor(() => AdNetwork.Requests.Skip(started).Contains("banner /YOUR_DALNERIO_APP_ID/mid1 load Banner"));
         var ads = host.Services.GetRequiredService<Ads>();
         AppAds.PredictionBannerLoaded = false;
 

@@ -25,7 +25,6 @@ public abstract class AppTestBase : IAsyncLifetime
         File.WriteAllText(Maintenance, "false");
         TestDevice.FreshInstall();
         await MopupService.Instance.PopAllAsync();
-        ConsentUiTests.NewProcess();
     }
 
     public async Task DisposeAsync()
@@ -35,18 +34,35 @@ public abstract class AppTestBase : IAsyncLifetime
         File.Delete(Maintenance);
     }
 
+    /// <summary>Polls until done; a read of the screen that meets the app changing it on its own thread counts as not yet.</summary>
     protected static async Task WaitFor(Func<bool> done, int seconds = 15)
     {
-        for (var i = 0; i < seconds * 20 && !done(); i++) await Task.Delay(50);
-        Assert.True(done());
+        bool Done() { try { return done(); } catch (InvalidOperationException) { return false; } }
+        var met = Done();
+        for (var i = 0; i < seconds * 20 && !met; i++) { await Task.Delay(50); met = Done(); }
+        Assert.True(met);
     }
 
     protected JsonObject[] Collected(string name) => Server.Events.Where(e => (string)e["event_name"]! == name).ToArray();
 
+    /// <summary>Watches for a consent SDK start from now on: done at its ready event and, when it shows the banner, once the banner is open.</summary>
+    protected static Func<bool> ConsentStart()
+    {
+        var ready = false;
+        var popups = MopupService.Instance.PopupStack.Count;
+        SolviTro.CMPSDK.sharedInstance.SolviTroEventsSubscription += (_, e) => ready |= e.eventName == SolviTro.SolviTroEvent.EventNamesEnum.otConsentDataIsReady;
+        return () => ready && (!SolviTro.CMPSDK.sharedInstance.showBanner || MopupService.Instance.PopupStack.Count > popups);
+    }
+
+    /// <summary>A launch in a new process; one that opens the web view on the 1st or 3rd+ launch also starts the consent SDK, and returns when that start is done (else its banner would open in a later launch).</summary>
     protected static async Task<Host> StartAppAsync(Intent? intent = null)
     {
+        ConsentUiTests.NewProcess();
+        var consent = ConsentStart();
+        var launch = Preferences.Default.Get("numberOfTimesAppOpened", 1);
         var host = Host.Start(intent);
         await WaitFor(() => Screen.Render().Contains("<web view") || Screen.Render().Contains("WE'LL BE BACK SOON!"));
+        if (launch != 2 && Screen.Render().Contains("<web view")) await WaitFor(consent);
         return host;
     }
 }
@@ -136,12 +152,14 @@ public class AppTests : AppTestBase
         Assert.Equal("https://x.com/examplefootball", Android.AndroidDevice.OpenedUrls[^1]);
 
         File.WriteAllText(Maintenance, "false");
+        var consent = ConsentStart();
         Screen.Tap("RESTART APP");
         Assert.Contains("[] (disabled)", Screen.Render());
         Assert.Contains("(busy)", Screen.Render());
         await WaitFor(() => Collected("restart_app").Length == 1);
         await WaitFor(() => Screen.Render().Contains("<web view"));
         Assert.Single(Collected("screen_view"));
+        await WaitFor(consent);
     }
 
     [Fact]
