@@ -22,6 +22,16 @@ static class TestDevice
     /// <summary>The consent SDK's profile folder on the device.</summary>
     internal static string ConsentProfiles => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SOLVITRO", "Profiles");
 
+    /// <summary>Has the server serve a copy of its consent data document, changed by edit.</summary>
+    internal static void ServeEditedConsentData(Stubs.Servers.StubServer server, Action<System.Text.Json.Nodes.JsonNode> edit)
+    {
+        var data = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(server.ConsentDataFile))!;
+        edit(data);
+        var file = Path.Combine(Path.GetTempPath(), $"consent-data-{Guid.NewGuid():N}.json");
+        File.WriteAllText(file, data.ToJsonString());
+        server.ConsentDataFile = file;
+    }
+
     /// <summary>No preferences and no stored consent: the device as after a fresh install.</summary>
     internal static void FreshInstall()
     {

@@ -24,18 +24,12 @@ public class ConsentGppAndProfileTests : IAsyncLifetime
         => Sdk.StartSDK(new Dictionary<string, string> { ["domaindata_url"] = _server.Url + "/bannersdk/v2/applicationdata" }, null);
 
     /// <summary>Serves the app's consent data with GPP on, the sale category mapped to group C0004.</summary>
-    void ServeGppData(bool enabled)
-    {
-        var data = JsonNode.Parse(File.ReadAllText(_server.ConsentDataFile))!;
+    void ServeGppData(bool enabled) => TestDevice.ServeEditedConsentData(_server, data =>
         data["culture"]!["MobileData"]!["gppData"] = new JsonObject
         {
             ["general"] = new JsonObject { ["isEnabled"] = enabled, ["isKnownChildApplicable"] = false, ["isSensitiveDPApplicable"] = false, ["isMSPAEnabled"] = false, ["useGPPUSNational"] = true },
             ["gppCategoriesMap"] = new JsonObject { ["salePI"] = "C0004" },
-        };
-        var file = Path.Combine(Path.GetTempPath(), $"gpp-{Guid.NewGuid():N}.json");
-        File.WriteAllText(file, data.ToJsonString());
-        _server.ConsentDataFile = file;
-    }
+        });
 
     /// <summary>Reads a 2-bit field of the US National section (core segment), per the GPP specification.</summary>
     static int UsNatField(string gppString, int bitOffset)

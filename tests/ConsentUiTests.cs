@@ -238,11 +238,11 @@ public class ConsentUiTests : IAsyncLifetime
     [Fact]
     public async Task Vendor_purpose_filter_also_shows_a_vendor_that_claims_the_purpose_only_under_legitimate_interest()
     {
-        var data = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(_server.ConsentDataFile))!;
-        data["vendors"]!["iab"]![0]!["purposes"] = new System.Text.Json.Nodes.JsonArray();
-        data["vendors"]!["iab"]![0]!["legIntPurposes"] = new System.Text.Json.Nodes.JsonArray(2);
-        _server.ConsentDataFile = Path.Combine(Path.GetTempPath(), $"li-{Guid.NewGuid():N}.json");
-        File.WriteAllText(_server.ConsentDataFile, data.ToJsonString());
+        TestDevice.ServeEditedConsentData(_server, data =>
+        {
+            data["vendors"]!["iab"]![0]!["purposes"] = new System.Text.Json.Nodes.JsonArray();
+            data["vendors"]!["iab"]![0]!["legIntPurposes"] = new System.Text.Json.Nodes.JsonArray(2);
+        });
         await StartAsync();
         await _vm.LoadVendorList();
 

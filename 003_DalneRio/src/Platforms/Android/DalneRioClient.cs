@@ -29,7 +29,15 @@ namespace Platforms.Android
             {
                 global::Android.Util.Log.Error("DalneRioClient_Android", p0.ErrorMessage);
             }
-            var failure = new DalneRio.API.AdapterStatus(DalneRio.API.AdapterState.NotReady, p0.ErrorMessage, "DalneRio");
+            _reportInitializationFailure(p0.ErrorMessage);
+        }
+
+        /// <summary>
+        /// A failed initialization still calls the app back, with the "DalneRio" adapter NotReady.
+        /// </summary>
+        private void _reportInitializationFailure(string description)
+        {
+            var failure = new DalneRio.API.AdapterStatus(DalneRio.API.AdapterState.NotReady, description, "DalneRio");
             initCompleteAction?.Invoke(new InitializationStatusClient(new() { { failure.Name, failure } }));
         }
 
@@ -85,8 +93,7 @@ namespace Platforms.Android
             catch (Exception e)
             {
                 Log.Error(tag, "Initialize: " + e.Message);
-                var failure = new DalneRio.API.AdapterStatus(DalneRio.API.AdapterState.NotReady, e.Message, "DalneRio");
-                initCompleteAction?.Invoke(new InitializationStatusClient(new() { { failure.Name, failure } }));
+                _reportInitializationFailure(e.Message);
             }
         }
         
