@@ -44,7 +44,7 @@ namespace DalneRio.API
 
             // The callback wraps the client status in the public InitializationStatus type before
             // passing it on.
-            Instance._dalneRioClient!.Initialize(appId, settings, client => { 
+            Instance._dalneRioClient.Initialize(appId, settings, client => { 
                 Console.WriteLine($"DalneRioSDK.MAUI version: {Constants.VersionNumber}");
                 initCompleteAction(new InitializationStatus(client));
             });

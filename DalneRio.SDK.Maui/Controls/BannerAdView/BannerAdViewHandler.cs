@@ -143,12 +143,12 @@ namespace DalneRio.Controls.BannerAdView
         public static void MapSetBannerAdListenerCalled(BannerAdViewHandler handler, BannerAdView bannerAdView, object args)
         {
             // Arguments that are not a listener leave the current listener unchanged.
-            if(args is not IMauiBannerAdListener)
+            if(args is not IMauiBannerAdListener mauiBannerAdListener)
             {
                 return;
             }
 
-            handler.PlatformView?.SetBannerAdListener((IMauiBannerAdListener)args);
+            handler.PlatformView?.SetBannerAdListener(mauiBannerAdListener);
         }
     }
 }

@@ -1,6 +1,5 @@
 using Android.Runtime;
 using DalneRio.API.Rewarded;
-using Com.Zallatia.Dalnerio.Maui.Interstitial;
 using Com.Zallatia.Dalnerio.Maui.Rewarded;
 using Microsoft.Maui.ApplicationModel;
 using DalneRioError = DalneRio.API.DalneRioError;

@@ -23,7 +23,7 @@ namespace DalneRio.Rumtime.Internal
             }
             var currentTime = DateTime.Now;
             var timeDifference = currentTime - _lastLoadedAt;
-            return timeDifference?.TotalSeconds > 3;
+            return timeDifference?.TotalSeconds > Constants.LoadTimeLimit;
         }
 
         /// <summary>

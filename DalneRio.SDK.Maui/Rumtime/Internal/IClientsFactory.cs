@@ -1,5 +1,3 @@
-using DalneRio.Rumtime.Internal;
-
 namespace DalneRio.Rumtime.Internal
 {
     /// <summary>

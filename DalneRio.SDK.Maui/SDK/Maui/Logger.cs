@@ -1,5 +1,4 @@
 using Android.Util;
-using Java.Util;
 
 namespace DalneRio.SDK.Maui
 {

@@ -115,7 +115,7 @@ namespace Platforms.Android.Banner
             }
             if(CanLoadBannerAd(_adLoadEligibility)) {
                 if(_bannerAdView is not null ) {
-                    _bannerAdView?.Destroy();
+                    _bannerAdView.Destroy();
                     _bannerAdView = null;
                 }
                 // The new view has the stored placement reapplied. The views are then cleared and
