@@ -30,7 +30,6 @@ namespace SolviTro
                 // Each mapper pairs a MobileData path with an output key. The target type is fixed
                 // by the mapper the pair goes into: strings, ints or bools.
                 ListDictionary dataMapper = new ListDictionary();
-                ListDictionary dataMapperColor = new ListDictionary();
                 ListDictionary dataMapperFontSize = new ListDictionary();
                 ListDictionary dataMapperShow = new ListDictionary();
 
@@ -47,7 +46,6 @@ namespace SolviTro
                 // http(s) URL.
                 string logoURLString = CommonData["OptanonLogo"].ToString();
 
-                // O-191736-refreshColors:
                 // Check  if banners logo is set in the Mobile BannerData
                 if (MobileData != null)
                 {
@@ -62,7 +60,6 @@ namespace SolviTro
                     }
                 }
 
-                // O-279003-lifecycle_bug_fix:
                 string localPath = string.Format("{0}/bannerBrandingLogo_{1}.png", m_SolviTro_ImagesDirectory, DateTime.Now.Ticks);
                 DirectoryInfo directory = new DirectoryInfo(m_SolviTro_ImagesDirectory);
                 System.IO.FileInfo[] earlierLogos = directory.GetFiles();
@@ -241,10 +238,6 @@ namespace SolviTro
                     }
                     dataForBanner[de.Value] = value;
                 }
-                // No entries are ever added to dataMapperColor, so this loop does nothing.
-                foreach (DictionaryEntry de in dataMapperColor)
-                {
-                }
                 foreach (DictionaryEntry de in dataMapperFontSize)
                 {
                     int value = 0;
@@ -270,7 +263,7 @@ namespace SolviTro
                 dataForBanner["dpdShow"] = dataForBanner["dpdDescription"].ToString().Length > 0;
                 dataForBanner["bannerTitle"] = DomainData["BannerTitle"].ToString();
                 dataForBanner["bannerNoticeText"] = DomainData["AlertNoticeText"].ToString();
-                dataForBanner["showManageMySettingsButton"] = CommonData["ShowBannerCookieSettings"].ToObject<bool>(); ;
+                dataForBanner["showManageMySettingsButton"] = CommonData["ShowBannerCookieSettings"].ToObject<bool>();
                 dataForBanner["manageMySettingsText"] = DomainData["AlertMoreInfoText"].ToString();
                 dataForBanner["showRejectAllButton"] = DomainData["BannerShowRejectAllButton"].ToObject<bool>();
                 dataForBanner["rejectAllText"] = DomainData["BannerRejectAllButtonText"].ToString();
@@ -300,7 +293,6 @@ namespace SolviTro
             JObject dataForBanner = new JObject();
 
             String logoURLString = CommonData["OptanonLogo"].ToString();
-            // O-191736-refreshColors:
             // Check  if banners logo is set in the Mobile BannerData
             if (MobileData != null)
             {

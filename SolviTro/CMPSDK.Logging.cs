@@ -57,7 +57,7 @@ namespace SolviTro
                 payload["purposes"] = purposesArray;
                 // Any script type other than exactly "PRODUCTION" marks the record as a test, so a
                 // missing or renamed value sends test records.
-                payload["test"] = ((domain["ScriptType"].ToString() == "PRODUCTION") ? false : true);
+                payload["test"] = domain["ScriptType"].ToString() != "PRODUCTION";
                 payload["isAnonymous"] = isAnonymousDS(this.dataSubjectID);
                 // An empty string is sent when no TCF string has been stored yet.
                 payload["tcStringV2"] = this.Preferences.Get(CommonTCFKeys.iabTcf2TCString.GetRawValue(),"");
@@ -188,12 +188,7 @@ namespace SolviTro
         /// </summary>
         internal void TELDANIX_logger(string data)
         {
-            string prefix = "[";
-            string finalMessage;
-            DateTime timestamp = DateTime.Now;
-            timestamp = timestamp.ToLocalTime();
-            finalMessage = prefix + timestamp.ToString() + "] " + data;
-            sessionLogs.Add(finalMessage);
+            sessionLogs.Add("[" + DateTime.Now + "] " + data);
         }
     }
 }
