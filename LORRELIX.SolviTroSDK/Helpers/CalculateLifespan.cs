@@ -27,9 +27,8 @@ public class CalculateLifespan
         var minusRemainder = inSeconds - remainder;
         var months = minusRemainder / PerMonthSeconds;
 
-        var secondsInDays = remainder;
-        var remainerDayInSeconds = secondsInDays % PerDaySeconds;
-        var minusRemainderDay = secondsInDays - remainerDayInSeconds;
+        var remainderDayInSeconds = remainder % PerDaySeconds;
+        var minusRemainderDay = remainder - remainderDayInSeconds;
         var days = minusRemainderDay / PerDaySeconds;
 
         // A remainder of exactly 30 days is rounded up to one more month, because the average
@@ -40,24 +39,24 @@ public class CalculateLifespan
             days = 0;
         }
 
-        var dHMS = "";
+        var lifespan = "";
 
         if (months > 0)
         {
-            dHMS += months;
-            if (months == 1) dHMS += " " + lifespanMonth;
-            else dHMS += " " + lifespanMonths;
+            lifespan += months;
+            if (months == 1) lifespan += " " + lifespanMonth;
+            else lifespan += " " + lifespanMonths;
         }
 
         if (days > 0)
         {
-            if (dHMS.Length > 0) dHMS += " ";
-            dHMS += days;
-            if (days == 1) dHMS += " " + lifespanDay;
-            else dHMS += " " + lifespanDays;
+            if (lifespan.Length > 0) lifespan += " ";
+            lifespan += days;
+            if (days == 1) lifespan += " " + lifespanDay;
+            else lifespan += " " + lifespanDays;
         }
 
         // Input of less than one day returns an empty string.
-        return dHMS;
+        return lifespan;
     }
 }

@@ -83,7 +83,6 @@ namespace LORRELIX.SolviTroSDK.Helpers
                         // The 3 skips "<b>". For "<b>Hi</b>" the tags sit at 0 and 5, so the text
                         // is Substring(3, 2), which is "Hi".
                         string boldText = descriptionText.Substring(currentStartIndex + 3, currentEndIndex - (currentStartIndex + 3));
-                        ;
 
                         // fontSize must parse as a number and textColor as a hex color, or this
                         // throws. Plain spans get neither value.
@@ -102,10 +101,10 @@ namespace LORRELIX.SolviTroSDK.Helpers
                         {
 
                             string linkText = descriptionText.Substring(linkStartTagEnd + 1, linkEndTagStart - (linkStartTagEnd + 1));
-                            string linktag = descriptionText.Substring(currentStartIndex, linkEndTagStart - currentStartIndex + 1);
+                            string linkTag = descriptionText.Substring(currentStartIndex, linkEndTagStart - currentStartIndex + 1);
                             // Only a double-quoted href is matched. Without one, the whole link is
                             // dropped, its text included.
-                            var match = Regex.Match(linktag, @"href\s*=\s*""([^""]*)""");
+                            var match = Regex.Match(linkTag, @"href\s*=\s*""([^""]*)""");
                             if (match.Success)
                             {
                                 string link = match.Groups[1].Value;

@@ -1,7 +1,6 @@
 namespace LORRELIX.SolviTroSDK.Helpers
 {
     using Microsoft.Maui.Controls;
-    using Microsoft.Maui.Graphics.Converters;
     using System;
     using System.Globalization;
 
@@ -10,9 +9,8 @@ namespace LORRELIX.SolviTroSDK.Helpers
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             // Null stays null. Any other value must be a string, or the cast throws.
-            if (value == null) return (Microsoft.Maui.Graphics.Color)null;
+            if (value == null) return null;
 
-            ColorTypeConverter converter = new ColorTypeConverter();
             var colorName = (string)value;
             return cmp.SolviTroSDK.Helpers.ColorHelper.GetColorFromString(colorName);
         }

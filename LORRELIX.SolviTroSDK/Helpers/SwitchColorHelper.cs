@@ -24,7 +24,7 @@ namespace LORRELIX.SolviTroSDK.Helpers
                 {
                     // BlendModeColorFilter needs API 29. Older versions use the PorterDuff
                     // overload with the same SrcAtop mode.
-                    if ((int)Android.OS.Build.VERSION.SdkInt >= 29)
+                    if ((int)Android.OS.Build.VERSION.SdkInt >= (int)Android.OS.BuildVersionCodes.Q)
                     {
                         handler.PlatformView.TrackDrawable!.SetColorFilter(new BlendModeColorFilter(nativeColor.ToAndroid(), Android.Graphics.BlendMode.SrcAtop));
                     }

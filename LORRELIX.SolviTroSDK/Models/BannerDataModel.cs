@@ -14,7 +14,7 @@ public class BannerDataModel
     /// Button text longer than 30 characters gets the two-line height of 70; otherwise the height
     /// is 38.
     /// </summary>
-    private const int _textLenght = 30;
+    private const int _textLength = 30;
     private const int _oneLineTextHeight = 38;
     private const int _twoLineTextHeight = 70;
 
@@ -344,7 +344,7 @@ public class BannerDataModel
 
         // A null text compares as false, so it gets the one-line height. For example, 31
         // characters gives 70.
-        AcceptAllButtonCustomHeight = AcceptAllButtonText?.Length > _textLenght
+        AcceptAllButtonCustomHeight = AcceptAllButtonText?.Length > _textLength
             ? _twoLineTextHeight
             : _oneLineTextHeight;
     }
@@ -358,7 +358,7 @@ public class BannerDataModel
         RejectAllButtonBorderRadius = data["rejectAllButtonBorderRadius"]?.ToString();
         RejectAllButtonFontSize = data["rejectAllButtonFontSize"]?.ToString();
 
-        RejectAllButtonCustomHeight = RejectAllButtonText?.Length > _textLenght
+        RejectAllButtonCustomHeight = RejectAllButtonText?.Length > _textLength
             ? _twoLineTextHeight
             : _oneLineTextHeight;
     }
@@ -378,7 +378,7 @@ public class BannerDataModel
         ShowPreferencesButtonColor = data["showPreferencesButtonColorCalculated"]?.ToString();
         ShowPreferencesButtonBorderRadius = data["showPreferencesButtonBorderRadius"]?.ToString();
 
-        ShowPreferencesButtonCustomHeight = ShowPreferencesButtonText?.Length > _textLenght
+        ShowPreferencesButtonCustomHeight = ShowPreferencesButtonText?.Length > _textLength
             ? _twoLineTextHeight
             : _oneLineTextHeight;
     }

@@ -19,8 +19,8 @@ namespace LORRELIX.SolviTroSDK.MainUI.Models
         /// larger limit of 30 is for a full-width button and the smaller limit of 18 is for
         /// half-width buttons.
         /// </summary>
-        const int _textLenghtFullWidth = 30;
-        const int _textLenghtHalfWidth = 18;
+        const int _textLengthFullWidth = 30;
+        const int _textLengthHalfWidth = 18;
         /// <summary>
         /// Button heights used for one and two lines of text.
         /// </summary>
@@ -85,7 +85,7 @@ namespace LORRELIX.SolviTroSDK.MainUI.Models
         public string SavePreferencesButtonColor { get; set; }
         public string SavePreferencesButtonFontSize { get; set; }
         public string SavePreferencesButtonBorderRadius { get; set; }
-        public int ConfirmMyChoisesButtonCustomHeight { get; set; }
+        public int ConfirmMyChoicesButtonCustomHeight { get; set; }
         public string PurposeListItemTitleTextColor { get; set; }
         public string PurposeListItemTitleFontSize { get; set; }
         public bool PurposeListItemAlwaysActiveLabelTextShow { get; set; }
@@ -156,7 +156,7 @@ namespace LORRELIX.SolviTroSDK.MainUI.Models
                 SetVendorListProps(dataForPC);
                 SetAcceptAllButtonProps(dataForPC);
                 SetRejectAllButtonProps(dataForPC);
-                SetConfirmChoisesProps(dataForPC);
+                SetConfirmChoicesProps(dataForPC);
             }
             // Identifier details are independent of the screen data, so they are filled even when
             // dataForPC is null.
@@ -324,7 +324,7 @@ namespace LORRELIX.SolviTroSDK.MainUI.Models
             AcceptButtonGridSize = AcceptAllButtonShow ? new Microsoft.Maui.GridLength(1, Microsoft.Maui.GridUnitType.Star) : new Microsoft.Maui.GridLength(0, Microsoft.Maui.GridUnitType.Star);
             // Provisional height that assumes full width. For example, a 31-character text gives
             // 70 and a 30-character text gives 42. A null text compares false, so it gets 42.
-            AcceptAllButtonCustomHeight = (AcceptAllButtonText?.Length > _textLenghtFullWidth) ? _twoLineTextHeight : _oneLineTextHeight;
+            AcceptAllButtonCustomHeight = (AcceptAllButtonText?.Length > _textLengthFullWidth) ? _twoLineTextHeight : _oneLineTextHeight;
         }
 
         internal void SetRejectAllButtonProps(JObject data)
@@ -341,21 +341,21 @@ namespace LORRELIX.SolviTroSDK.MainUI.Models
                 // Both buttons sit side by side here, so the shorter 18-character limit applies
                 // before wrapping. For example, a 25-character text gets 70 here but 42 when shown
                 // alone, where the limit is 30.
-                RejectAllButtonCustomHeight = (RejectAllButtonText?.Length > _textLenghtHalfWidth) ? _twoLineTextHeight : _oneLineTextHeight;
+                RejectAllButtonCustomHeight = (RejectAllButtonText?.Length > _textLengthHalfWidth) ? _twoLineTextHeight : _oneLineTextHeight;
                 // This overwrites the height SetAcceptAllButtonProps computed, now that the reject
                 // button's visibility is known.
-                AcceptAllButtonCustomHeight = (AcceptAllButtonText?.Length > _textLenghtHalfWidth) ? _twoLineTextHeight : _oneLineTextHeight;
+                AcceptAllButtonCustomHeight = (AcceptAllButtonText?.Length > _textLengthHalfWidth) ? _twoLineTextHeight : _oneLineTextHeight;
             }
             else
             {
-                RejectAllButtonCustomHeight = (RejectAllButtonText?.Length > _textLenghtFullWidth) ? _twoLineTextHeight : _oneLineTextHeight;
-                AcceptAllButtonCustomHeight = (AcceptAllButtonText?.Length > _textLenghtFullWidth) ? _twoLineTextHeight : _oneLineTextHeight;
+                RejectAllButtonCustomHeight = (RejectAllButtonText?.Length > _textLengthFullWidth) ? _twoLineTextHeight : _oneLineTextHeight;
+                AcceptAllButtonCustomHeight = (AcceptAllButtonText?.Length > _textLengthFullWidth) ? _twoLineTextHeight : _oneLineTextHeight;
             }
             // Same rule as the accept button: a hidden button takes no width.
             RejectButtonGridSize = RejectAllButtonShow ? new Microsoft.Maui.GridLength(1, Microsoft.Maui.GridUnitType.Star) : new Microsoft.Maui.GridLength(0, Microsoft.Maui.GridUnitType.Star);
         }
 
-        internal void SetConfirmChoisesProps(JObject data)
+        internal void SetConfirmChoicesProps(JObject data)
         {
             SavePreferencesButtonText = data["savePreferencesButtonText"]?.ToString();
             SavePreferencesButtonTextColor = data["savePreferencesButtonTextColorCalculated"]?.ToString();
@@ -364,7 +364,7 @@ namespace LORRELIX.SolviTroSDK.MainUI.Models
             SavePreferencesButtonBorderRadius = data["savePreferencesButtonBorderRadius"]?.ToString();
             // Uses the full-width limit, so any text over 30 characters gets the two-line height
             // of 70.
-            ConfirmMyChoisesButtonCustomHeight = (SavePreferencesButtonText?.Length > _textLenghtFullWidth) ? _twoLineTextHeight : _oneLineTextHeight;
+            ConfirmMyChoicesButtonCustomHeight = (SavePreferencesButtonText?.Length > _textLengthFullWidth) ? _twoLineTextHeight : _oneLineTextHeight;
         }
 
         internal void SetConsentsProps(JObject data)

@@ -116,8 +116,8 @@ namespace LORRELIX.SolviTroSDK.MainUI.Models
             var ConsentDetailsLinksLegalPosition = true;
             var hasSdkCookies = false;
             var descriptionTextLegal = data["purposeDetailsDescriptionDetails"]?.ToString() == "legal";
-            var ShowCookieDescription = data["purposeDetailsLinksShowSDKList"]?.ToObject<bool>() ?? false;
-            var SDkListShouldBeDisable = new List<string>();
+            var showSdkListLinks = data["purposeDetailsLinksShowSDKList"]?.ToObject<bool>() ?? false;
+            var groupsWithoutSdkListLink = new List<string>();
             // Defaults to true, so the legitimate-interest toggle is allowed unless LegIntSettings
             // is present and says otherwise.
             this.ShouldShowLegitimateInterestToggleMaster = true;
@@ -167,9 +167,9 @@ namespace LORRELIX.SolviTroSDK.MainUI.Models
                             "target=\"_blank\"", @"");
                     // Groups without an SDK list link are recorded, so the link can be hidden
                     // later when the requested category is one of them.
-                    if (ShowCookieDescription) {
+                    if (showSdkListLinks) {
                         if(group.ShowSDKListLink) this.ShowSDKListLink = true;
-                        else SDkListShouldBeDisable.Add(group.OptanonGroupId);
+                        else groupsWithoutSdkListLink.Add(group.OptanonGroupId);
                     }
                     if (group.IsIabPurpose)
                     {
@@ -186,12 +186,7 @@ namespace LORRELIX.SolviTroSDK.MainUI.Models
                     // Only parent rows get a 10-unit bottom margin.
                     group.MarginBottomParentP = group.IsParent ? new Thickness(0,0,0,10) : new Thickness(0,0,0,0);
 
-                    // This is the same value on every pass, because it depends on nothing in the
-                    // loop.
-                    var iabV2Vendorprefix =
-                        StringExtensions.getCustomGroupIdPrefix(TELDANIXEnums.IABTCFPrefix.IAB2V2_Prefix.ToString(),
-                            TELDANIXEnums.IABTCFVersion.IAB1V2);
-                    if (data["iabType"]?.ToString() == iabV2Vendorprefix && !group.IsParent)
+                    if (data["iabType"]?.ToString() == IAB1V2CustomGroupIdPrefix && !group.IsParent)
                     {
                         group.ShowVendorCount = true;
                     }
@@ -265,7 +260,7 @@ namespace LORRELIX.SolviTroSDK.MainUI.Models
                 this.ShowLegalTextLink = data["purposeDetailsDescriptionDetails"]?.ToString() == "user_friendly" &&
                                         hasIabPurpose && ConsentDetailsLinksLegalPosition;
                 this.IsSdklistVisible = this.ShowSDKListLinkMaster &&
-                                        !SDkListShouldBeDisable.Contains(this.RequestedOptanonGroupId);
+                                        !groupsWithoutSdkListLink.Contains(this.RequestedOptanonGroupId);
             }
         }
 

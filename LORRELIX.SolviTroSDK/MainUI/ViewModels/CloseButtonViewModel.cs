@@ -151,7 +151,7 @@ namespace LORRELIX.SolviTroSDK.MainUI.ViewModels
 
         #endregion Public Properties
 
-        #region private Methodss
+        #region private Methods
 
         private void SetCloseButtonProps(JObject data)
         {
@@ -186,6 +186,6 @@ namespace LORRELIX.SolviTroSDK.MainUI.ViewModels
             this.DescriptionTextColor = data["titleTextColorCalculated"]?.ToString();
         }
 
-        #endregion private Methodss
+        #endregion private Methods
     }
 }

@@ -25,12 +25,12 @@ namespace LORRELIX.SolviTroSDK.MainUI.ViewModels
         private static JObject _dataForPD = null;
         private static ConsentModel _currentConsent = null;
 
-        public PurposeDetailsViewModel(JObject dataForPD, ConsentModel currentConset)
+        public PurposeDetailsViewModel(JObject dataForPD, ConsentModel currentConsent)
         {
-            if (dataForPD != null && currentConset != null)
+            if (dataForPD != null && currentConsent != null)
             {
                 _dataForPD = dataForPD;
-                _currentConsent = currentConset;
+                _currentConsent = currentConsent;
             }
         }
 

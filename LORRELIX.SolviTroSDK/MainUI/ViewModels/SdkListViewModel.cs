@@ -76,10 +76,10 @@ namespace LORRELIX.SolviTroSDK.MainUI.ViewModels
         #endregion
         #region Constructor
 
-        public SdkListViewModel(JObject dataForSdkList, string requesteOptanonGroupId)
+        public SdkListViewModel(JObject dataForSdkList, string requestedOptanonGroupId)
         {
             _dataForSdkList = dataForSdkList;
-            RequestedOptanonGroupId = requesteOptanonGroupId;
+            RequestedOptanonGroupId = requestedOptanonGroupId;
         }
 
         #endregion

@@ -15,7 +15,6 @@ namespace cmp.SolviTroSDK.Helpers
 
             if (colorName.Contains("#"))
             {
-                var color = Microsoft.Maui.Graphics.Color.FromArgb(colorName);
                 return Microsoft.Maui.Graphics.Color.FromArgb(colorName);
             }
             else

@@ -234,7 +234,7 @@ namespace cmp.SolviTroSDK.Helpers
                     // event args are passed on unchanged.
                     OTUI_DataIsReady?.Invoke(sender, e);
                 // get the path to the solvitro files
-                string fullSolvitroPath2 = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SOLVITRO");
+                string fullSolvitroPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SOLVITRO");
 
                 // display the path to the debug output window in visual studio, can be used by tester to go through the OT files
                 // Android is a sandboxed environment. to view the contents of your files you will need to run this 
@@ -246,7 +246,7 @@ namespace cmp.SolviTroSDK.Helpers
                 // adb pull /data/data/"com.companyName.otmauicmpemptytemplateapp"/files/Android/data/com.SolviTroCmpSDK/1.0.0.0/SOLVITRO
                 System.Diagnostics.Debug.WriteLine("***** PATH TO SOLVITRO CONTENT ******");
                 // The folder path is only logged. Nothing here reads it.
-                System.Diagnostics.Debug.WriteLine(fullSolvitroPath2);
+                System.Diagnostics.Debug.WriteLine(fullSolvitroPath);
                 break;
                 case SolviTroEvent.EventNamesEnum.otDsidListForProfileManagement:
                     System.Diagnostics.Debug.WriteLine(e.eventPropertybag.ToString(Newtonsoft.Json.Formatting.Indented));
