@@ -37,8 +37,8 @@ namespace HomeOfFootball
             Window?.SetNavigationBarColor(Android.Graphics.Color.Transparent);
             WebViewSoftInputPatch.Initialize();
             
-            // Initialize AppCenter
             App.ScreenDensity = Resources.DisplayMetrics.Density;
+            // Initialize AppCenter
             AppCenter.Start("YOUR_APP_CENTER_SECRET", typeof(Analytics), typeof(Crashes));
 
             if (this.Intent is not null)

@@ -52,7 +52,7 @@ public class UpdateService(
             Logger.LogInformation("Update available: {Availability}", availability);
 
             // Only UpdateAvailable returns true. Any other status returns false.
-            return appUpdateInfo.UpdateAvailability() == UpdateAvailability.UpdateAvailable;
+            return availability == UpdateAvailability.UpdateAvailable;
         }
         catch (Exception ex)
         {
